@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class HealthTabArray
+{
+    public GameObject[] numTabs = new GameObject[5];
+}
