@@ -8,7 +8,7 @@ public class MainMenuOption : MonoBehaviour {
 
 	// Types of interactions points come in, Selection for all of those that scroll through multiple options
 	// Button for all buttons that load a new scene
-	public enum Interaction {Selection, Button};
+	public enum Interaction {ChangeSelection, Button};
 
 	// menu option is used to determine what animation should play when the option room is selected
 	// initially it was just visual, now its being used to store values and scroll it in game
