@@ -8,8 +8,20 @@ using System.Reflection;
 namespace UnityEngine {
 
 	public class Object {
-		public string name = "";
+		string nameValue = "";
 		internal bool destroyed;
+
+		// A component's name is its GameObject's, as in Unity.
+		public string name {
+			get { return this is Component c && (object)c.gameObject != null ? c.gameObject.name : nameValue; }
+			set {
+				if (this is Component c) {
+					c.gameObject.name = value;
+				} else {
+					nameValue = value;
+				}
+			}
+		}
 
 		public static bool operator ==(Object a, Object b) {
 			bool aNull = (object)a == null || a.destroyed;
