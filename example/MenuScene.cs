@@ -83,9 +83,6 @@ public static partial class Scenes
 		// Options
 		GameObject options = Obj("OptionsScreen", null, 60, 60);
 		m.camPos_OptionsScreen = Obj("CamPos_Options", options, 0, 0, -30).transform;
-		m.musicVolLabel = Text("MusicVolLabel", options, -4, 6, "MUSIC VOLUME");
-		m.resLabel = Text("ResLabel", options, -4, -2, "RESOLUTION");
-		m.applyLabel = Text("ApplyLabel", options, -4, -5, "APPLY");
 		string[] optionLabels = { "MUSIC VOLUME", "SFX VOLUME", "RESOLUTION", "APPLY", "CREDITS" };
 		m.mainMenuOptions = new List<MainMenuOption>(Each(5, i => {
 			GameObject go = Obj(new[] { "MusicVol", "SFXVol", "ResolutionSelect", "ResolutionConfirm", "Credits" }[i], options, 2, 7 - i * 3);
@@ -105,8 +102,6 @@ public static partial class Scenes
 			}
 			return option;
 		}));
-		m.musicVolIndicator = m.mainMenuOptions[0].indicator.gameObject;
-		m.selectedResolutionText = m.mainMenuOptions[2].indicator.GetComponent<TextMeshPro>();
 
 		// Credits
 		GameObject credits = Obj("CreditsScreen", null, 120, 60);
@@ -125,7 +120,7 @@ public static partial class Scenes
 		GameObject join = Obj("PlayerJoinScreen", null, 0, 0);
 		m.camPos_PlayerJoin = Obj("CamPos_PlayerJoin", join, 0, 0, -30).transform;
 		m.CharPortraits = Sprites("CharPortrait", 4);
-		m.pSelectBox = Each(4, i => Obj("PlayerSelectBox" + (i + 1), join, -13 + i * 8.7f, 7));
+		m.pSelectBox = Each(4, i => Obj("PlayerSelectBox" + (i + 1), join, -13 + i * 8.7f, -1));
 		m.pSelectBorder = Each(4, i => Add<SpriteRenderer>(Obj("Border", m.pSelectBox[i])).gameObject);
 		m.pSelectPortrait = Each(4, i => Add<SpriteRenderer>(Obj("Portrait", m.pSelectBox[i])).gameObject);
 		m.pSelectText = Each(4, i => Text("Text", m.pSelectBox[i], 0, -2));
@@ -151,7 +146,6 @@ public static partial class Scenes
 		m.selectPointBulletBounce = Obj("SelectBulletBounce", settings, -8, 2).transform;
 		m.selectPointModifications = Obj("SelectModifications", settings, -8, -2).transform;
 		m.selectPointConfirm = Obj("SelectConfirm", settings, -8, -6).transform;
-		m.selectPointFriendlyFire = Obj("SelectFriendlyFire", settings, -8, -8).transform;
 		m.modeSelectArrowBack = Anim("ModeArrowBack", settings, -5, 6);
 		m.modeSelectArrowForward = Anim("ModeArrowForward", settings, 5, 6);
 		m.bulletBounceArrowBack = Anim("BounceArrowBack", settings, -5, 2);

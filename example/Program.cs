@@ -159,7 +159,8 @@ public static class Program
 				continue;
 			}
 			if (tmp is TextMeshProUGUI ? OnScreen(go) : InView(cam, go.transform.position)) {
-				texts.Add(text.Trim());
+				bool glowing = tmp != null && tmp.fontMaterial != null && tmp.fontMaterial.name.Contains("Glow");
+				texts.Add((glowing ? "> " : "") + text.Trim());
 			}
 		}
 		texts.AddRange(GUI.labels);
