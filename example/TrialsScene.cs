@@ -18,17 +18,14 @@ public static partial class Scenes
 		// The doorway between the rooms holds one sensor for each room, and the far door ends the level
 		DoorSensor toRoom2 = Door(level, "DoorToRoom2", 30, -11, room2, DoorSensor.Direction.Right);
 		DoorSensor toRoom1 = Door(level, "DoorToRoom1", 30, -11, room1, DoorSensor.Direction.Left);
+		Object.Destroy(toRoom1.doorVisuals.gameObject);
+		toRoom1.doorVisuals = toRoom2.doorVisuals;
+		toRoom1.bubbleCollider = toRoom2.bubbleCollider;
 		DoorSensor levelEnd = Door(level, "LevelEnd", 87, -11, null, DoorSensor.Direction.Right);
 		levelEnd.isLevelEnd = true;
 		room1.doors.Add(toRoom2);
 		room2.doors.Add(toRoom1);
 		room2.doors.Add(levelEnd);
-
-		room1.enemies.Add(Sawblade(level, "Sawblade1", -10, 0, SawbladeEnemy.StartDirection.Right));
-		room2.enemies.Add(Sawblade(level, "Sawblade2", 70, 0, SawbladeEnemy.StartDirection.Left));
-		if (index == 9) {
-			room2.enemies.Add(Sawblade(level, "Sawblade3", 50, 6, SawbladeEnemy.StartDirection.Right));
-		}
 
 		GameObject flicker = Obj("FlickerLight", level, 0, 14);
 		Add<SpriteRenderer>(flicker);
@@ -38,6 +35,14 @@ public static partial class Scenes
 		gMan.transform.position = new Vector3(0, 0, 0);
 		TrialsGameManager trials = Add<TrialsGameManager>(gMan.gameObject);
 		trials.firstRoom = room1;
+
+		// The sawblades come after the game manager, so that its Start runs before theirs
+		level = Obj("Enemies");
+		room1.enemies.Add(Sawblade(level, "Sawblade1", -10, 0, SawbladeEnemy.StartDirection.Right));
+		room2.enemies.Add(Sawblade(level, "Sawblade2", 70, 0, SawbladeEnemy.StartDirection.Left));
+		if (index == 9) {
+			room2.enemies.Add(Sawblade(level, "Sawblade3", 50, 6, SawbladeEnemy.StartDirection.Right));
+		}
 
 		GameObject elevator = Obj("Elevator", level);
 		ElevatorController lift = Add<ElevatorController>(elevator);
@@ -65,7 +70,7 @@ public static partial class Scenes
 	static DoorSensor Door(GameObject level, string name, float x, float y, RoomController connected, DoorSensor.Direction exit)
 	{
 		GameObject go = Obj(name, level, x, y);
-		Box(go, 4, 4, true);
+		Box(go, 8, 6, true);
 		Add<AudioSource>(go);
 		DoorSensor door = Add<DoorSensor>(go);
 		door.connectedRoom = connected;

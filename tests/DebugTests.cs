@@ -9,42 +9,42 @@ public class DebugTests
 	public DebugTests(ITestOutputHelper o) { this.o = o; }
 
 	[Fact]
-	public void Join()
+	public void Trials()
 	{
 		Game.Start();
-		InputDevice p1 = InputManager.AttachDevice("PlayStation 4 Controller");
-		InputDevice p2 = InputManager.AttachDevice("Xbox One Controller");
-		Engine.Step();
-		Game.Button(p1, InputControlType.Action1);
-		Game.Wait(0.5f);
-		Game.Button(p1, InputControlType.Action1);
-		Game.Wait(0.5f);
-		MainMenuManager m = Game.Find<MainMenuManager>();
-		Game.Button(p1, InputControlType.Action1);
-		Game.Button(p2, InputControlType.Action1);
-		Game.Stick(p2, 1, 0);
-		Game.Button(p1, InputControlType.Action1);
-		Game.Button(p2, InputControlType.Action1);
-		Game.Wait(3);
-		o.WriteLine(Program.Show());
-		PlayerController pc = GameObject.Find("Player1").GetComponent<PlayerController>();
-		o.WriteLine("p1 enabled " + pc.enabled + " pos " + pc.transform.position + " body " + pc.body.activeSelf);
-		Game.Key(KeyCode.Return, 1.2f);
-		Game.Wait(1);
-		o.WriteLine(Program.Show());
-		Game.Key(KeyCode.DownArrow);
-		Game.Key(KeyCode.DownArrow);
+		Game.Key(KeyCode.Return);
 		Game.Key(KeyCode.DownArrow);
 		Game.Key(KeyCode.Return);
-		Game.Wait(1);
-		o.WriteLine(Program.Show());
-		Game.Key(KeyCode.Return, 1.2f);
-		o.WriteLine(m.guiMode);
-		Game.Wait(4);
-		o.WriteLine(Program.Show());
-		Game.Wait(10);
-		o.WriteLine(Program.Show());
+		Game.Wait(0.5f);
+		Game.Key(KeyCode.Return);
+		Game.Wait(3.5f);
 		GameManager g = Game.Find<GameManager>();
-		o.WriteLine("mode " + g.gameMode + " time " + g.currentTime + " playing " + string.Join(",", g.playerPlaying));
+		PlayerController pc = GameObject.Find("Player1").GetComponent<PlayerController>();
+		Game.Wait(9);
+		o.WriteLine(Program.Show());
+		Input.SetMousePosition(new Vector3(0, 300, 0));
+		Game.Wait(0.5f);
+		o.WriteLine("arm " + pc.arm.transform.eulerAngles);
+		GameObject saw = GameObject.Find("Sawblade1");
+		for (int i = 0; i < 600 && saw.activeSelf; i++) {
+			Vector2 v = saw.GetComponent<Rigidbody2D>().velocity;
+			if (saw.transform.position.x > -5 && saw.transform.position.x < -3 && v.x > 0) {
+				Game.Key(KeyCode.Mouse0);
+				o.WriteLine("fire at " + saw.transform.position + " shots " + g.numShotsFired[0]);
+				Game.Wait(0.5f);
+			}
+			Engine.Step();
+		}
+		o.WriteLine("saw dead " + saw.GetComponent<EnemyController>().dead + " errors " + Engine.Errors.Count);
+		Game.Wait(2);
+		o.WriteLine(Program.Show());
+		Input.SetKey(KeyCode.D, true);
+		for (int i = 0; i < 5; i++) { Game.Wait(0.5f); o.WriteLine("p1 " + pc.transform.position + " vel " + pc.GetComponent<Rigidbody2D>().velocity+ " fw " + pc.forceWalk); }
+		Input.SetKey(KeyCode.D, false);
+		Game.Wait(2);
+		o.WriteLine(g.guiMode + " p1 " + pc.transform.position + " cam " + g.transform.position + " room " + pc.forceWalk);
+		Game.Wait(3);
+		o.WriteLine(g.guiMode + " p1 " + pc.transform.position + " cam " + g.transform.position + " forcewalk " + pc.forceWalk + " saw2 " + GameObject.Find("Sawblade2").transform.position);
+		foreach (var e in Engine.Errors) o.WriteLine(e.ToString());
 	}
 }
