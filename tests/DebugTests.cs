@@ -9,42 +9,38 @@ public class DebugTests
 	public DebugTests(ITestOutputHelper o) { this.o = o; }
 
 	[Fact]
-	public void Trials()
+	public void Core()
 	{
-		Game.Start();
-		Game.Key(KeyCode.Return);
-		Game.Key(KeyCode.DownArrow);
-		Game.Key(KeyCode.Return);
-		Game.Wait(0.5f);
-		Game.Key(KeyCode.Return);
-		Game.Wait(3.5f);
-		GameManager g = Game.Find<GameManager>();
-		PlayerController pc = GameObject.Find("Player1").GetComponent<PlayerController>();
+		Scenes.Install();
+		InputDevice p1 = InputManager.AttachDevice("Xbox One Controller");
+		InputDevice p2 = InputManager.AttachDevice("Xbox One Controller");
+		Engine.LoadScene(1);
 		Game.Wait(9);
+		GameManager g = Game.Find<GameManager>();
+		PlayerController a = GameObject.Find("Player1").GetComponent<PlayerController>();
+		PlayerController b = GameObject.Find("Player2").GetComponent<PlayerController>();
 		o.WriteLine(Program.Show());
-		Input.SetMousePosition(new Vector3(0, 300, 0));
+		o.WriteLine("a " + a.transform.position + " b " + b.transform.position + " arm " + a.arm.transform.eulerAngles + " mode " + g.gameMode);
+		Game.Button(p1, InputControlType.RightTrigger);
 		Game.Wait(0.5f);
-		o.WriteLine("arm " + pc.arm.transform.eulerAngles);
-		GameObject saw = GameObject.Find("Sawblade1");
-		for (int i = 0; i < 600 && saw.activeSelf; i++) {
-			Vector2 v = saw.GetComponent<Rigidbody2D>().velocity;
-			if (saw.transform.position.x > -5 && saw.transform.position.x < -3 && v.x > 0) {
-				Game.Key(KeyCode.Mouse0);
-				o.WriteLine("fire at " + saw.transform.position + " shots " + g.numShotsFired[0]);
-				Game.Wait(0.5f);
-			}
-			Engine.Step();
-		}
-		o.WriteLine("saw dead " + saw.GetComponent<EnemyController>().dead + " errors " + Engine.Errors.Count);
-		Game.Wait(2);
+		o.WriteLine("shots " + g.numShotsFired[0] + " hits " + g.numShotsHitOthers[0] + " b layer " + b.gameObject.layer + " respawn " + g.GetComponent<PlayerRespawner>().respawnEnabled[1]);
+		GameObject core = GameObject.Find("PlayerCore(Clone)");
+		o.WriteLine("core " + (core != null ? core.transform.position.ToString() : "none"));
+		p1.SetLeftStick(1, 0);
+		Game.Wait(1.5f);
+		p1.SetLeftStick(0, 0);
+		o.WriteLine("score " + g.playerScore[0] + " a " + a.transform.position);
+		Game.Wait(4);
+		Game.Button(p2, InputControlType.Action3);
+		Game.Wait(4.5f);
+		o.WriteLine("b " + b.transform.position + " enabled " + b.enabled + " layer " + b.gameObject.layer);
+		Game.Wait(170);
 		o.WriteLine(Program.Show());
-		Input.SetKey(KeyCode.D, true);
-		for (int i = 0; i < 5; i++) { Game.Wait(0.5f); o.WriteLine("p1 " + pc.transform.position + " vel " + pc.GetComponent<Rigidbody2D>().velocity+ " fw " + pc.forceWalk); }
-		Input.SetKey(KeyCode.D, false);
-		Game.Wait(2);
-		o.WriteLine(g.guiMode + " p1 " + pc.transform.position + " cam " + g.transform.position + " room " + pc.forceWalk);
-		Game.Wait(3);
-		o.WriteLine(g.guiMode + " p1 " + pc.transform.position + " cam " + g.transform.position + " forcewalk " + pc.forceWalk + " saw2 " + GameObject.Find("Sawblade2").transform.position);
+		Game.Wait(15);
+		o.WriteLine(Program.Show() + " ready " + g.matchEndSequence.readyToQuit);
+		Game.Button(p1, InputControlType.Action1, 1.5f);
+		Game.Wait(1);
+		o.WriteLine(Program.Show());
 		foreach (var e in Engine.Errors) o.WriteLine(e.ToString());
 	}
 }

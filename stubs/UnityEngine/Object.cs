@@ -67,6 +67,7 @@ namespace UnityEngine {
 			transform.gameObject = this;
 			components.Add(transform);
 			Engine.roots.Add(this);
+			Engine.version++;
 		}
 
 		public GameObject gameObject { get { return this; } }
@@ -104,6 +105,7 @@ namespace UnityEngine {
 			Component c = (Component)Activator.CreateInstance(type);
 			c.gameObject = this;
 			components.Add(c);
+			Engine.version++;
 			if (live && activeInHierarchy && !Engine.building) {
 				Engine.Wake(c);
 			}

@@ -132,13 +132,22 @@ namespace UnityEngine {
 			ignoredLayers[b, a] = ignore;
 		}
 
+		static List<Collider2D> cached = new List<Collider2D>();
+		static int cachedVersion = -1;
+
+		// The enabled colliders of active objects; the list of all of them is kept until the hierarchy changes.
 		static List<Collider2D> Colliders() {
+			if (cachedVersion != Engine.version) {
+				cachedVersion = Engine.version;
+				cached.Clear();
+				foreach (GameObject go in Engine.AllObjects()) {
+					cached.AddRange(go.GetComponents<Collider2D>());
+				}
+			}
 			List<Collider2D> list = new List<Collider2D>();
-			foreach (GameObject go in Engine.ActiveObjects()) {
-				foreach (Collider2D c in go.GetComponents<Collider2D>()) {
-					if (c.enabled) {
-						list.Add(c);
-					}
+			foreach (Collider2D c in cached) {
+				if (c.Active) {
+					list.Add(c);
 				}
 			}
 			return list;
@@ -159,13 +168,14 @@ namespace UnityEngine {
 				}
 			}
 			List<Collider2D> all = Colliders();
+			Rigidbody2D[] bodies = all.ConvertAll(c => c.attachedRigidbody).ToArray();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
 			List<Action> messages = new List<Action>();
 			for (int i = 0; i < all.Count; i++) {
 				for (int j = i + 1; j < all.Count; j++) {
 					Collider2D a = all[i], b = all[j];
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || (object)ra == rb || ignored.Contains((a, b)) || ignoredLayers[a.gameObject.layer, b.gameObject.layer]) {
+					Rigidbody2D ra = bodies[i], rb = bodies[j];
+					if ((object)ra == rb || ignoredLayers[a.gameObject.layer, b.gameObject.layer] || ignored.Contains((a, b))) {
 						continue;
 					}
 					if (!Overlap(a, b, out Vector2 normal, out float depth)) {

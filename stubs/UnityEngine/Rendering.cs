@@ -163,10 +163,18 @@ namespace UnityEngine {
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float orthographicSize = 5f;
 
+		static Camera mainCached;
+		static int mainVersion = -1;
+
+		// The first camera tagged MainCamera, looked up again only when the hierarchy has changed.
 		public static Camera main {
 			get {
-				GameObject go = GameObject.FindGameObjectWithTag("MainCamera");
-				return go != null ? go.GetComponent<Camera>() : null;
+				if (mainVersion != Engine.version || mainCached == null || !mainCached.gameObject.activeInHierarchy) {
+					mainVersion = Engine.version;
+					GameObject go = GameObject.FindGameObjectWithTag("MainCamera");
+					mainCached = go != null ? go.GetComponent<Camera>() : null;
+				}
+				return mainCached;
 			}
 		}
 

@@ -23,6 +23,7 @@ namespace UnityEngine {
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
 			bool wasLive = gameObject.live;
+			Engine.version++;
 			if ((object)parentValue == null) {
 				Engine.roots.Remove(gameObject);
 			} else {
