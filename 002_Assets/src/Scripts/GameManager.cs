@@ -613,7 +613,7 @@ public class GameManager : MonoBehaviour
 
 			//Power ups
 			if (powerupsEnabled) {
-				if (burstShotSpawnOn || bigShotSpawnOn || repulsorSpawnOn || !beamCannonSpawnOn) {
+				if (burstShotSpawnOn || bigShotSpawnOn || repulsorSpawnOn || beamCannonSpawnOn) {
 					powerupTriggerReady = true;
 					for (int plyr = 0; plyr < powerupSpawns.Length; plyr++) {
 						if (powerupSpawns [plyr].GetComponent<PowerupSpawnpointController> ().blocked == true) {

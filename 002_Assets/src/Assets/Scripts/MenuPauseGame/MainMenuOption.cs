@@ -137,8 +137,8 @@ public class MainMenuOption : MonoBehaviour {
 			// set the current res, the screen res accordingly
 			if (menuManager.currentRes != menuManager.selectedRes) {
 				menuManager.currentRes = menuManager.selectedRes;
-				Screen.SetResolution(menuManager.resolutions[menuManager.selectedRes].width, 
-				menuManager.resolutions[menuManager.selectedRes].height, 
+				Screen.SetResolution((int)menuManager.resOptions[menuManager.selectedRes].x, 
+				(int)menuManager.resOptions[menuManager.selectedRes].y, 
 				Screen.fullScreen);
 			} else {
 				return;

@@ -674,7 +674,7 @@ public class PlayerController : MonoBehaviour {
 			
 			if (gameManager.afterYouMod) {
 
-				if (gameManager.whoCanFire == playerNum) { // only allow pressing fire when given the right to fire
+				if (gameManager.whoCanFire == playerNum + 1) { // only allow pressing fire when given the right to fire
 					canFire = true;
 				} else {
 					canFire = false;
@@ -757,7 +757,7 @@ public class PlayerController : MonoBehaviour {
 
 				canFire = false;
 
-				gameManager.whoFiredLast = playerNum; // remember who caused overheat
+				gameManager.whoFiredLast = playerNum + 1; // remember who caused overheat
 				gameManager.fireDelay = 3;
 
 				overheatTimer = 0; // max timer - kill player
@@ -1071,7 +1071,7 @@ public class PlayerController : MonoBehaviour {
 		shootAudioSource.PlayOneShot (gunfireSound);
 		mainCamera.GetComponent<ScreenShake>().ShakeStart();
 		gameManager.numShotsFired[playerNum]++;
-		gameManager.whoFiredLast = playerNum; // also get this to calculate the spawn position after the firing player
+		gameManager.whoFiredLast = playerNum + 1; // also get this to calculate the spawn position after the firing player
 		
 		gameManager.fireDelay = 1; // stop other players firing too
 		
@@ -1264,7 +1264,7 @@ public class PlayerController : MonoBehaviour {
 			}
 
 			gameManager.numShotsFired[playerNum]++;
-			gameManager.whoFiredLast = playerNum; // also get this to calculate the spawn position after the firing player
+			gameManager.whoFiredLast = playerNum + 1; // also get this to calculate the spawn position after the firing player
 			
 			gameManager.fireDelay = 1; // stop other players firing too
 			
