@@ -10,12 +10,13 @@ public static partial class Scenes
 		Each(4, i => Player(i + 1, -20 + i * 13.3f, -12));
 
 		GameObject level = Obj("Level" + index);
-		Wall("Floor", level, 0, -15, 60, 2);
+		Wall("Floor", level, -3, -15, 54, 2);
 		Wall("Ceiling", level, 0, 16, 60, 2);
 		Wall("LeftWall", level, -29, 0, 2, 34);
 		Wall("RightWall", level, 29, 0, 2, 34);
-		Wall("Platform", level, 0, -4, 14, 1);
-		GameObject deathZone = Obj("DeathZone", level, 0, -13.5f);
+		Wall("Platform", level, 0, -7, 14, 1);
+		// A pit by the right wall, with the death zone at its bottom
+		GameObject deathZone = Obj("DeathZone", level, 26, -17);
 		deathZone.tag = "DeathZone";
 		Box(deathZone, 4, 1);
 
@@ -45,7 +46,7 @@ public static partial class Scenes
 
 		GameObject[] teleporters = Each(4, i => Teleporter(i + 1, level, new[] { -20f, -7f, 7f, 20f }[i], i % 2 == 0 ? -13 : 4));
 
-		GameObject zone = Obj("ControlZone", level, 0, -2);
+		GameObject zone = Obj("ControlZone", level, 0, -5);
 		Box(zone, 8, 3, true);
 		Add<SpriteRenderer>(zone);
 		ControlZoneController zoneController = Add<ControlZoneController>(zone);
@@ -54,7 +55,8 @@ public static partial class Scenes
 		zoneController.ControlZoneGlow = Obj("ControlZoneGlow", zone);
 		Add<SpriteRenderer>(zoneController.ControlZoneGlow);
 
-		GameObject flag = Obj("Flag", level, 0, -2.5f);
+		GameObject flag = Obj("Flag", level, 0, -5.5f);
+		flag.layer = FlagLayer;
 		Add<Rigidbody2D>(flag).mass = 2;
 		Box(flag, 1, 1.5f);
 		FlagController flagController = Add<FlagController>(flag);

@@ -18,7 +18,7 @@ public class SceneSettings
 public static partial class Scenes
 {
 	// Layers, as the scripts number them.
-	public const int PlayerLayer = 8, WallLayer = 9, BulletLayer = 10, ShieldLayer = 11, DeadLayer = 13, HitboxLayer = 16, BigShotLayer = 17, OpenDoorLayer = 20, EnemyLayer = 21;
+	public const int PlayerLayer = 8, WallLayer = 9, BulletLayer = 10, ShieldLayer = 11, FlagLayer = 12, DeadLayer = 13, HitboxLayer = 16, BigShotLayer = 17, OpenDoorLayer = 20, EnemyLayer = 21;
 
 	public static SceneSettings Settings = new SceneSettings();
 
@@ -58,6 +58,7 @@ public static partial class Scenes
 		Physics2D.IgnoreLayerCollision(PlayerLayer, PlayerLayer);
 		Physics2D.IgnoreLayerCollision(PlayerLayer, DeadLayer);
 		Physics2D.IgnoreLayerCollision(DeadLayer, DeadLayer);
+		Physics2D.IgnoreLayerCollision(DeadLayer, FlagLayer);
 		Physics2D.IgnoreLayerCollision(PlayerLayer, OpenDoorLayer);
 		for (int layer = 0; layer < 32; layer++) {
 			if (layer != BulletLayer && layer != BigShotLayer && layer != EnemyLayer && layer != PlayerLayer) {
@@ -177,7 +178,7 @@ public static partial class Scenes
 	{
 		GameObject data = Obj("SavedMatchData");
 		data.tag = "SavedData";
-		Add<SavedMatchData>(data);
+		Add<SavedMatchData>(data).overheat = Settings.overheatMod;
 		GameObject music = Obj("Music", data);
 		music.tag = "Music";
 		AudioManager audio = Add<AudioManager>(music);
@@ -434,6 +435,7 @@ public static partial class Scenes
 		Add<Camera>(camera).orthographicSize = size;
 		Add<ScreenShake>(camera);
 		Add<CameraAspectRatio>(camera);
+		Add<CameraAspectRatioController>(camera);
 		return camera;
 	}
 

@@ -9,38 +9,42 @@ public class DebugTests
 	public DebugTests(ITestOutputHelper o) { this.o = o; }
 
 	[Fact]
-	public void Core()
+	public void Flag()
 	{
-		Scenes.Install();
+		Scenes.Install(new SceneSettings { defaultModeForLevel = 2 });
 		InputDevice p1 = InputManager.AttachDevice("Xbox One Controller");
 		InputDevice p2 = InputManager.AttachDevice("Xbox One Controller");
 		Engine.LoadScene(1);
 		Game.Wait(9);
 		GameManager g = Game.Find<GameManager>();
 		PlayerController a = GameObject.Find("Player1").GetComponent<PlayerController>();
-		PlayerController b = GameObject.Find("Player2").GetComponent<PlayerController>();
-		o.WriteLine(Program.Show());
-		o.WriteLine("a " + a.transform.position + " b " + b.transform.position + " arm " + a.arm.transform.eulerAngles + " mode " + g.gameMode);
-		Game.Button(p1, InputControlType.RightTrigger);
-		Game.Wait(0.5f);
-		o.WriteLine("shots " + g.numShotsFired[0] + " hits " + g.numShotsHitOthers[0] + " b layer " + b.gameObject.layer + " respawn " + g.GetComponent<PlayerRespawner>().respawnEnabled[1]);
-		GameObject core = GameObject.Find("PlayerCore(Clone)");
-		o.WriteLine("core " + (core != null ? core.transform.position.ToString() : "none"));
+		GameObject flag = GameObject.Find("Flag");
+		o.WriteLine(Program.Show() + " flag " + flag.transform.position + " goal " + g.activeGoal);
 		p1.SetLeftStick(1, 0);
-		Game.Wait(1.5f);
+		while (a.transform.position.x < -10) Engine.Step();
 		p1.SetLeftStick(0, 0);
-		o.WriteLine("score " + g.playerScore[0] + " a " + a.transform.position);
-		Game.Wait(4);
-		Game.Button(p2, InputControlType.Action3);
-		Game.Wait(4.5f);
-		o.WriteLine("b " + b.transform.position + " enabled " + b.enabled + " layer " + b.gameObject.layer);
-		Game.Wait(170);
-		o.WriteLine(Program.Show());
-		Game.Wait(15);
-		o.WriteLine(Program.Show() + " ready " + g.matchEndSequence.readyToQuit);
-		Game.Button(p1, InputControlType.Action1, 1.5f);
+		Game.Wait(0.5f);
+		p1.SetButton(InputControlType.Action1, true);
+		for (int i = 0; i < 60; i++) {
+			Engine.Step();
+			p1.SetButton(InputControlType.Action1, i < 24 || (i > 25 && i < 50));
+			if (i == 40) p1.SetLeftStick(1, 0);
+			if (i > 20 && i < 30 || i % 4 == 0) o.WriteLine(i + " jp " + a.jumpButtonPressed + " a " + a.transform.position + " v " + a.GetComponent<Rigidbody2D>().velocity + " held " + g.heldByPlayer);
+		}
+		p1.SetButton(InputControlType.Action1, false);
+		Game.Wait(0.6f);
+		p1.SetLeftStick(0, 0);
 		Game.Wait(1);
-		o.WriteLine(Program.Show());
+		o.WriteLine("a " + a.transform.position + " held " + g.heldByPlayer + " flag " + flag.transform.position + " goal " + g.activeGoal + " first " + g.firstFlagGrabDone);
+		GameObject goal = g.flagGoals[g.activeGoal];
+		o.WriteLine("goal at " + goal.transform.position + " enabled " + goal.GetComponent<CircleCollider2D>().enabled);
+		a.transform.position = goal.transform.position;
+		Game.Wait(0.5f);
+		o.WriteLine("score " + g.playerScore[0] + " goal " + g.activeGoal + Program.Show());
+		GameObject.Find("Player2").GetComponent<PlayerController>().holdingFlag = false;
+		a.Die();
+		Game.Wait(0.5f);
+		o.WriteLine("held " + g.heldByPlayer + " flag " + flag.transform.position + " parent " + flag.transform.parent);
 		foreach (var e in Engine.Errors) o.WriteLine(e.ToString());
 	}
 }
