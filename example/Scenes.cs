@@ -309,6 +309,7 @@ public static partial class Scenes
 
 		PlayerController controller = Add<PlayerController>(player);
 		controller.playerNum = num - 1;
+		controller.chosenCharacter = num - 1;
 		controller.groundCheck = groundCheck.transform;
 		controller.whatIsGround = Mask(WallLayer);
 		controller.arm = arm;

@@ -165,6 +165,12 @@ public class MenuTests
 		Assert.Equal(new[] { true, true, false, false }, saved.playerHasJoined);
 		Game.Wait(3.5f);
 		Assert.Equal(3, Application.loadedLevel);
+		GameManager gMan = Game.Manager;
+		Assert.Equal(2, gMan.gameMode);
+		Assert.Equal(20, gMan.bulletBounceLimit);
+		Assert.False(gMan.friendlyFire);
+		Assert.False(gMan.powerupsEnabled);
+		Assert.Equal(20, gMan.bulletPool[0].GetComponent<BulletController>().bounceLimit);
 	}
 
 	[Fact]
