@@ -175,4 +175,49 @@ public class MatchTests
 		Assert.Equal(13, bystander.gameObject.layer);
 		Assert.Equal(1, gMan.numShotsHitOthers[1]);
 	}
+
+	[Fact]
+	public void AShieldBlocksBulletsLosingHealthRechargesAndOnceBrokenLetsThemThrough()
+	{
+		GameManager gMan = Game.Match(1);
+		gMan.friendlyFire = false;
+		PlayerController guard = Game.Player(2);
+		InputDevice pad = Game.Pads[1];
+		pad.SetRightStick(-1, 0);
+		pad.SetButton(InputControlType.RightBumper, true);
+		Game.Wait(0.5f);
+		Game.Button(1, InputControlType.RightTrigger);
+		Game.Wait(0.5f);
+		Assert.Equal(2, guard.shieldHealth);
+		Assert.Equal(8, guard.gameObject.layer);
+
+		pad.SetButton(InputControlType.RightBumper, false);
+		Game.Wait(3.1f);
+		Assert.Equal(3, guard.shieldHealth);
+		pad.SetButton(InputControlType.RightBumper, true);
+		for (int shot = 0; shot < 3; shot++) {
+			Game.Button(1, InputControlType.RightTrigger);
+			Game.Wait(1.5f);
+		}
+		Assert.Equal(0, guard.shieldHealth);
+		Assert.False(guard.shieldCollider1.activeSelf);
+		Game.Button(1, InputControlType.RightTrigger);
+		Game.Wait(0.5f);
+		Assert.Equal(13, guard.gameObject.layer);
+	}
+
+	[Fact]
+	public void AShieldPushesAndStunsAPlayerItMeets()
+	{
+		Game.Match(1);
+		PlayerController other = Game.Player(1);
+		Game.Pads[1].SetRightStick(-1, 0);
+		Game.Pads[1].SetButton(InputControlType.RightBumper, true);
+		Game.Wait(0.5f);
+		other.transform.position = new Vector3(-10.2f, -13, 0);
+		Game.Wait(2 * Engine.FrameTime);
+		Assert.True(other.stunDelay > 0);
+		Assert.True(other.GetComponent<Rigidbody2D>().velocity.x < -3);
+		Assert.True(Game.Player(2).stunDelay > 0);
+	}
 }

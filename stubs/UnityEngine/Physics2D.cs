@@ -153,48 +153,36 @@ namespace UnityEngine {
 			return list;
 		}
 
+		// Moves the bodies in steps short enough that a fast one meets a thin collider, resolving contacts at each step;
+		// each pair gets its messages once a frame.
 		internal static void Simulate(float dt) {
+			List<Rigidbody2D> moving = new List<Rigidbody2D>();
+			float fastest = 0;
 			foreach (GameObject go in Engine.ActiveObjects()) {
 				Rigidbody2D body = go.GetComponent<Rigidbody2D>();
-				if (body == null) {
-					continue;
-				}
-				if (!body.isKinematic) {
-					body.velocity += gravity * body.gravityScale * dt;
-				}
-				go.transform.position += (Vector3)(body.velocity * dt);
-				if (body.angularVelocity != 0) {
-					go.transform.Rotate(0, 0, body.angularVelocity * dt);
+				if (body != null) {
+					if (!body.isKinematic) {
+						body.velocity += gravity * body.gravityScale * dt;
+					}
+					moving.Add(body);
+					fastest = Mathf.Max(fastest, body.velocity.magnitude);
 				}
 			}
+			int steps = Mathf.Clamp(Mathf.CeilToInt(fastest * dt / 0.2f), 1, 20);
 			List<Collider2D> all = Colliders();
 			Rigidbody2D[] bodies = all.ConvertAll(c => c.attachedRigidbody).ToArray();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
 			List<Action> messages = new List<Action>();
-			for (int i = 0; i < all.Count; i++) {
-				for (int j = i + 1; j < all.Count; j++) {
-					Collider2D a = all[i], b = all[j];
-					Rigidbody2D ra = bodies[i], rb = bodies[j];
-					if ((object)ra == rb || ignoredLayers[a.gameObject.layer, b.gameObject.layer] || ignored.Contains((a, b))) {
-						continue;
+			for (int step = 0; step < steps; step++) {
+				foreach (Rigidbody2D body in moving) {
+					body.transform.position += (Vector3)(body.velocity * dt / steps);
+					if (body.angularVelocity != 0) {
+						body.transform.Rotate(0, 0, body.angularVelocity * dt / steps);
 					}
-					if (!Overlap(a, b, out Vector2 normal, out float depth)) {
-						continue;
-					}
-					now.Add((a, b));
-					bool entered = !touching.Contains((a, b)) && !touching.Contains((b, a));
-					if (a.isTrigger || b.isTrigger) {
-						string message = entered ? "OnTriggerEnter2D" : "OnTriggerStay2D";
-						messages.Add(() => { Deliver(a, message, b); Deliver(b, message, a); });
-						continue;
-					}
-					Vector2 relative = (ra != null ? ra.velocity : Vector2.zero) - (rb != null ? rb.velocity : Vector2.zero);
-					Resolve(a, ra, rb, normal, depth);
-					Resolve(b, rb, ra, -normal, depth);
-					if (entered) {
-						Collision2D toA = new Collision2D { collider = b, otherCollider = a, rigidbody = rb, relativeVelocity = -relative, normal = -normal };
-						Collision2D toB = new Collision2D { collider = a, otherCollider = b, rigidbody = ra, relativeVelocity = relative, normal = normal };
-						messages.Add(() => { Deliver(a, "OnCollisionEnter2D", toA); Deliver(b, "OnCollisionEnter2D", toB); });
+				}
+				for (int i = 0; i < all.Count; i++) {
+					for (int j = i + 1; j < all.Count; j++) {
+						Contact(all[i], all[j], bodies[i], bodies[j], now, messages);
 					}
 				}
 			}
@@ -207,6 +195,32 @@ namespace UnityEngine {
 			touching = now;
 			foreach (Action m in messages) {
 				m();
+			}
+		}
+
+		static void Contact(Collider2D a, Collider2D b, Rigidbody2D ra, Rigidbody2D rb, HashSet<(Collider2D, Collider2D)> now, List<Action> messages) {
+			if ((object)ra == rb || ignoredLayers[a.gameObject.layer, b.gameObject.layer] || ignored.Contains((a, b))) {
+				return;
+			}
+			if (!Overlap(a, b, out Vector2 normal, out float depth)) {
+				return;
+			}
+			bool first = now.Add((a, b));
+			bool entered = first && !touching.Contains((a, b)) && !touching.Contains((b, a));
+			if (a.isTrigger || b.isTrigger) {
+				if (first) {
+					string message = entered ? "OnTriggerEnter2D" : "OnTriggerStay2D";
+					messages.Add(() => { Deliver(a, message, b); Deliver(b, message, a); });
+				}
+				return;
+			}
+			Vector2 relative = (ra != null ? ra.velocity : Vector2.zero) - (rb != null ? rb.velocity : Vector2.zero);
+			Resolve(a, ra, rb, normal, depth);
+			Resolve(b, rb, ra, -normal, depth);
+			if (entered) {
+				Collision2D toA = new Collision2D { collider = b, otherCollider = a, rigidbody = rb, relativeVelocity = -relative, normal = -normal };
+				Collision2D toB = new Collision2D { collider = a, otherCollider = b, rigidbody = ra, relativeVelocity = relative, normal = normal };
+				messages.Add(() => { Deliver(a, "OnCollisionEnter2D", toA); Deliver(b, "OnCollisionEnter2D", toB); });
 			}
 		}
 
