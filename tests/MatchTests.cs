@@ -220,4 +220,55 @@ public class MatchTests
 		Assert.True(other.GetComponent<Rigidbody2D>().velocity.x < -3);
 		Assert.True(Game.Player(2).stunDelay > 0);
 	}
+
+	static float Lowpass()
+	{
+		Game.Music.mixer.GetFloat("MusicLowpass", out float cutoff);
+		return cutoff;
+	}
+
+	[Fact]
+	public void EscapeOrStartPausesWithTheMusicMuffledAndThePauseMenuResumesOrExitsToTheMenu()
+	{
+		GameManager gMan = Game.Match(1);
+		Game.Key(KeyCode.Escape);
+		Game.Wait(0.5f);
+		Assert.Equal("Paused", gMan.guiMode);
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(800, Lowpass());
+		Assert.Contains("PLAYER 1 PAUSED", Game.Screen);
+		Game.Button(1, InputControlType.Action1);
+		Game.Wait(1.5f);
+		Assert.Equal("InGame", gMan.guiMode);
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(22000, Lowpass());
+		Assert.DoesNotContain("PLAYER 1 PAUSED", Game.Screen);
+
+		Game.Button(2, InputControlType.Command);
+		Game.Wait(0.5f);
+		Assert.Contains("PLAYER 2 PAUSED", Game.Screen);
+		Game.Button(2, InputControlType.DPadDown);
+		Game.Button(2, InputControlType.Action1);
+		Game.Wait(2);
+		Assert.Equal(0, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void AnUnpluggedPadOrTheSteamOverlayPausesTheMatch()
+	{
+		GameManager gMan = Game.Match(1, 3);
+		InputManager.DetachDevice(Game.Pads[2]);
+		Game.Wait(0.5f);
+		Assert.Equal("Paused", gMan.guiMode);
+		Assert.Contains("CONTROLLER DISCONNECTED", Game.Screen);
+		InputManager.AttachDevice("Xbox One Controller");
+		Game.Button(1, InputControlType.Action1);
+		Game.Wait(1.5f);
+		Assert.Equal("InGame", gMan.guiMode);
+
+		SteamManager.OpenOverlay(true);
+		Game.Wait(0.5f);
+		Assert.Equal("Paused", gMan.guiMode);
+		Assert.Equal(0, Time.timeScale);
+	}
 }
