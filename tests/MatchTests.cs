@@ -271,4 +271,37 @@ public class MatchTests
 		Assert.Equal("Paused", gMan.guiMode);
 		Assert.Equal(0, Time.timeScale);
 	}
+
+	[Fact]
+	public void AfterYouGivesTheRightToFireToOnePlayerThenPassesItToTheNextPlayingOne()
+	{
+		GameManager gMan = Game.Match(1, 2, new SceneSettings { afterYouMod = true });
+		gMan.friendlyFire = false;
+		Game.Pads[0].SetRightStick(0, 1);
+		Game.Pads[1].SetRightStick(0, 1);
+		Game.Wait(1.1f);
+		int turn = gMan.whoCanFire;
+		int other = 3 - turn;
+		Assert.InRange(turn, 1, 2);
+		Game.Button(other, InputControlType.RightTrigger);
+		Assert.Equal(0, gMan.numShotsFired[other - 1]);
+		Game.Button(turn, InputControlType.RightTrigger);
+		Assert.Equal(1, gMan.numShotsFired[turn - 1]);
+		Assert.Equal(turn, gMan.whoFiredLast);
+		Game.Wait(1.1f);
+		Assert.Equal(other, gMan.whoCanFire);
+		Game.Button(other, InputControlType.RightTrigger);
+		Assert.Equal(1, gMan.numShotsFired[other - 1]);
+	}
+
+	[Fact]
+	public void WithOverheatNotFiringForEightSecondsKills()
+	{
+		Game.Match(1, 2, new SceneSettings { overheatMod = true });
+		Game.Wait(4);
+		Game.Button(1, InputControlType.RightTrigger);
+		Game.Wait(4.5f);
+		Assert.Equal(8, Game.Player(1).gameObject.layer);
+		Assert.Equal(13, Game.Player(2).gameObject.layer);
+	}
 }
