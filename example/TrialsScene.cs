@@ -16,12 +16,12 @@ public static partial class Scenes
 		Wall("OuterRight", level, 89, 0, 2, 34);
 
 		// The doorway between the rooms holds one sensor for each room, and the far door ends the level
-		DoorSensor toRoom2 = Door(level, "DoorToRoom2", 30, -11, room2, DoorSensor.Direction.Right);
-		DoorSensor toRoom1 = Door(level, "DoorToRoom1", 30, -11, room1, DoorSensor.Direction.Left);
+		DoorSensor toRoom2 = Door(level, "DoorToRoom2", 30, -11, -6, room2, DoorSensor.Direction.Right);
+		DoorSensor toRoom1 = Door(level, "DoorToRoom1", 30, -11, 9, room1, DoorSensor.Direction.Left);
 		Object.Destroy(toRoom1.doorVisuals.gameObject);
 		toRoom1.doorVisuals = toRoom2.doorVisuals;
 		toRoom1.bubbleCollider = toRoom2.bubbleCollider;
-		DoorSensor levelEnd = Door(level, "LevelEnd", 87, -11, null, DoorSensor.Direction.Right);
+		DoorSensor levelEnd = Door(level, "LevelEnd", 87, -11, -6, null, DoorSensor.Direction.Right);
 		levelEnd.isLevelEnd = true;
 		room1.doors.Add(toRoom2);
 		room2.doors.Add(toRoom1);
@@ -31,7 +31,9 @@ public static partial class Scenes
 		Add<SpriteRenderer>(flicker);
 		Add<Flicker>(flicker);
 
-		GameManager gMan = LevelManager(1, Obj("ControlZone", level), Obj("Flag", level), new GameObject[0], room1.respawners);
+		GameObject flag = Obj("Flag", level);
+		Add<SpriteRenderer>(flag);
+		GameManager gMan = LevelManager(1, Obj("ControlZone", level), flag, new GameObject[0], room1.respawners);
 		gMan.transform.position = new Vector3(0, 0, 0);
 		TrialsGameManager trials = Add<TrialsGameManager>(gMan.gameObject);
 		trials.firstRoom = room1;
@@ -61,16 +63,17 @@ public static partial class Scenes
 		GameObject room = Obj(name, level, x, 0);
 		Wall("Floor", room, 0, -15, 60, 2);
 		Wall("Ceiling", room, 0, 16, 60, 2);
-		Wall("Platform", room, -12, -4, 14, 1);
+		Wall("Platform", room, 14, -4, 14, 1);
 		RoomController controller = Add<RoomController>(room);
 		controller.respawners = Each(2, i => Teleporter(i + 1, room, i == 0 ? -18 : 18, -13));
 		return controller;
 	}
 
-	static DoorSensor Door(GameObject level, string name, float x, float y, RoomController connected, DoorSensor.Direction exit)
+	// A door at the doorway x, y; its sensor reaches into the room on the side the offset points to.
+	static DoorSensor Door(GameObject level, string name, float x, float y, float sensorOffset, RoomController connected, DoorSensor.Direction exit)
 	{
 		GameObject go = Obj(name, level, x, y);
-		Box(go, 8, 6, true);
+		Box(go, Mathf.Abs(sensorOffset) * 2, 6, true).offset = new Vector2(sensorOffset, 0);
 		Add<AudioSource>(go);
 		DoorSensor door = Add<DoorSensor>(go);
 		door.connectedRoom = connected;
