@@ -35,6 +35,12 @@ public static class Program
 		}
 	}
 
+	// A key by its KeyCode name (Return, Mouse0, UpArrow) or its Unity input name (return, up, left shift).
+	static KeyCode Key(string name)
+	{
+		return Enum.TryParse(name, true, out KeyCode key) ? key : Input.KeyFromName(name);
+	}
+
 	static float Number(string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
@@ -44,17 +50,17 @@ public static class Program
 	{
 		switch (w[0]) {
 			case "key":
-				Press(() => Input.SetKey(Input.KeyFromName(w[1]), true), () => Input.SetKey(Input.KeyFromName(w[1]), false), 0);
+				Press(() => Input.SetKey(Key(w[1]), true), () => Input.SetKey(Key(w[1]), false), 0);
 				break;
 			case "hold":
-				Press(() => Input.SetKey(Input.KeyFromName(w[1]), true), () => Input.SetKey(Input.KeyFromName(w[1]), false), Number(w[2]));
+				Press(() => Input.SetKey(Key(w[1]), true), () => Input.SetKey(Key(w[1]), false), Number(w[2]));
 				break;
 			case "down":
-				Input.SetKey(Input.KeyFromName(w[1]), true);
+				Input.SetKey(Key(w[1]), true);
 				Engine.Step();
 				break;
 			case "up":
-				Input.SetKey(Input.KeyFromName(w[1]), false);
+				Input.SetKey(Key(w[1]), false);
 				Engine.Step();
 				break;
 			case "mouse":

@@ -550,9 +550,9 @@ public static partial class Scenes
 		end.plFrameBoxes = Each(4, i => Add<SpriteRenderer>(Obj("FrameBox", end.plFrames[i])).gameObject);
 		end.boxFrames = Sprites("BoxFrame", 11);
 		end.statBoxes = Each(4, i => Obj("StatBox", end.plFrames[i], 0, 5));
-		end.shotsFiredText = Each(4, i => Text("ShotsFired", end.statBoxes[i], 0, 1));
-		end.enemyHitsText = Each(4, i => Text("EnemyHits", end.statBoxes[i], 0, 0));
-		end.selfHitsText = Each(4, i => Text("SelfHits", end.statBoxes[i], 0, -1));
+		end.shotsFiredText = Each(4, i => Text("ShotsFired", Text("ShotsLabel", end.statBoxes[i], -3, 1, "SHOTS").gameObject, 3, 0));
+		end.enemyHitsText = Each(4, i => Text("EnemyHits", Text("HitsLabel", end.statBoxes[i], -3, 0, "HITS").gameObject, 3, 0));
+		end.selfHitsText = Each(4, i => Text("SelfHits", Text("SelfLabel", end.statBoxes[i], -3, -1, "SELF").gameObject, 3, 0));
 		end.pressXButton = Obj("PressXButton", seq, 0, -30);
 		end.xIcon = Add<SpriteRenderer>(Obj("XIcon", end.pressXButton)).gameObject;
 		end.iconFramesPS = Sprites("IconPS", 4);
