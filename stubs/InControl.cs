@@ -31,11 +31,10 @@ namespace InControl {
 		float lastValue;
 
 		public float Value { get { return value; } }
-		public float LastValue { get { return lastValue; } }
 		public bool IsPressed { get { return value != 0f; } }
+		internal bool HasChanged { get { return value != lastValue; } }
 		public bool WasPressed { get { return value != 0f && lastValue == 0f; } }
 		public bool WasReleased { get { return value == 0f && lastValue != 0f; } }
-		public bool HasChanged { get { return value != lastValue; } }
 
 		public static implicit operator float(InputControl c) { return c.value; }
 
@@ -53,11 +52,10 @@ namespace InControl {
 		public float X { get { return value.x; } }
 		public float Y { get { return value.y; } }
 		public Vector2 Value { get { return value; } }
-		public Vector2 Vector { get { return value; } }
 		public bool IsPressed { get { return value.x != 0f || value.y != 0f; } }
+		internal bool HasChanged { get { return value.x != lastValue.x || value.y != lastValue.y; } }
 		public bool WasPressed { get { return IsPressed && lastValue.x == 0f && lastValue.y == 0f; } }
 		public bool WasReleased { get { return !IsPressed && (lastValue.x != 0f || lastValue.y != 0f); } }
-		public bool HasChanged { get { return value.x != lastValue.x || value.y != lastValue.y; } }
 
 		internal void Commit(Vector2 v) {
 			lastValue = value;
@@ -98,9 +96,7 @@ namespace InControl {
 		// Left stick and d-pad together
 		public readonly TwoAxisInputControl Direction = new TwoAxisInputControl();
 
-		public bool CommandIsPressed { get { return Command.IsPressed; } }
 		public bool CommandWasPressed { get { return Command.WasPressed; } }
-		public bool CommandWasReleased { get { return Command.WasReleased; } }
 
 		// Frame of the last press or move, for ActiveDevice
 		public ulong LastInputTick { get; private set; }
@@ -198,7 +194,6 @@ namespace InControl {
 			return new Vector2(Mathf.Clamp(r.x, -1f, 1f), Mathf.Clamp(r.y, -1f, 1f));
 		}
 
-		public override string ToString() { return Name; }
 	}
 
 	public static class InputManager {

@@ -41,10 +41,8 @@ namespace UnityEngine {
 
 		public static bool GetKey(KeyCode key) { return current.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return current.Contains(key) && !previous.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !current.Contains(key) && previous.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
 		// The attached pads' names
 		public static string[] GetJoystickNames() {

@@ -14,81 +14,24 @@ namespace UnityEngine {
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 down { get { return new Vector2(0f, -1f); } }
-		public static Vector2 left { get { return new Vector2(-1f, 0f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
-
-		public float this[int i] {
-			get {
-				switch (i) {
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set {
-				switch (i) {
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-		}
 
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public Vector2 normalized {
 			get {
-				Vector2 v = this;
-				v.Normalize();
-				return v;
-			}
-		}
-
-		public void Normalize() {
-			float m = magnitude;
-			if (m > 1E-05f) {
-				x /= m;
-				y /= m;
-			} else {
-				x = 0f;
-				y = 0f;
+				float m = magnitude;
+				return m > 1E-05f ? this / m : zero;
 			}
 		}
 
 		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) { return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) {
-			Vector2 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f) {
-				return target;
-			}
-			return current + d / m * maxDistanceDelta;
-		}
-		public static Vector2 ClampMagnitude(Vector2 v, float maxLength) {
-			float m = v.magnitude;
-			return m > maxLength ? v / m * maxLength : v;
-		}
-		public static Vector2 Reflect(Vector2 direction, Vector2 normal) { return direction - 2f * Dot(direction, normal) * normal; }
-		// Unsigned angle in degrees
-		public static float Angle(Vector2 from, Vector2 to) {
-			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (d < 1E-15f) {
-				return 0f;
-			}
-			return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 		// Approximate, as in Unity
 		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
@@ -97,7 +40,7 @@ namespace UnityEngine {
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 
-		// Exact, as in Unity
+		// Exact, as List.Contains uses it
 		public bool Equals(Vector2 o) { return x == o.x && y == o.y; }
 		public override bool Equals(object o) { return o is Vector2 v && Equals(v); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
@@ -115,90 +58,20 @@ namespace UnityEngine {
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-
-		public float this[int i] {
-			get {
-				switch (i) {
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-			set {
-				switch (i) {
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-		}
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-		public Vector3 normalized {
-			get {
-				Vector3 v = this;
-				v.Normalize();
-				return v;
-			}
-		}
 
-		public void Normalize() {
-			float m = magnitude;
-			if (m > 1E-05f) {
-				x /= m;
-				y /= m;
-				z /= m;
-			} else {
-				x = 0f;
-				y = 0f;
-				z = 0f;
-			}
-		}
-
-		public void Scale(Vector3 s) {
-			x *= s.x;
-			y *= s.y;
-			z *= s.z;
-		}
-
-		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) {
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) {
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
+			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			if (m <= maxDistanceDelta || m == 0f) {
-				return target;
-			}
-			return current + d / m * maxDistanceDelta;
-		}
-		public static Vector3 ClampMagnitude(Vector3 v, float maxLength) {
-			float m = v.magnitude;
-			return m > maxLength ? v / m * maxLength : v;
-		}
-		public static Vector3 Reflect(Vector3 direction, Vector3 normal) { return direction - 2f * Dot(direction, normal) * normal; }
-		// Unsigned angle in degrees
-		public static float Angle(Vector3 from, Vector3 to) {
-			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (d < 1E-15f) {
-				return 0f;
-			}
-			return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -211,14 +84,13 @@ namespace UnityEngine {
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
-		// Exact, as in Unity
 		public bool Equals(Vector3 o) { return x == o.x && y == o.y && z == o.z; }
 		public override bool Equals(object o) { return o is Vector3 v && Equals(v); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 		public override string ToString() { return "(" + Fmt.F(x, 2) + ", " + Fmt.F(y, 2) + ", " + Fmt.F(z, 2) + ")"; }
 	}
 
-	public struct Quaternion : IEquatable<Quaternion> {
+	public struct Quaternion {
 		public float x;
 		public float y;
 		public float z;
@@ -246,75 +118,31 @@ namespace UnityEngine {
 		// Each angle in [0, 360)
 		public Vector3 eulerAngles {
 			get {
-				double n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
-				if (n < 1e-12) {
-					return Vector3.zero;
-				}
-				double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
-				// rotation matrix entries
-				double m02 = 2 * (qx * qz + qw * qy);
-				double m22 = 1 - 2 * (qx * qx + qy * qy);
-				double m12 = 2 * (qy * qz - qw * qx);
-				double m10 = 2 * (qx * qy + qw * qz);
-				double m11 = 1 - 2 * (qx * qx + qz * qz);
-				double m00 = 1 - 2 * (qy * qy + qz * qz);
-				double m20 = 2 * (qx * qz - qw * qy);
-				double ex, ey, ez;
+				Quaternion q = Normalize(this);
+				double m02 = 2 * (q.x * q.z + q.w * q.y), m22 = 1 - 2 * (q.x * q.x + q.y * q.y);
+				double m12 = 2 * (q.y * q.z - q.w * q.x), m10 = 2 * (q.x * q.y + q.w * q.z);
+				double m11 = 1 - 2 * (q.x * q.x + q.z * q.z), m00 = 1 - 2 * (q.y * q.y + q.z * q.z);
+				double m20 = 2 * (q.x * q.z - q.w * q.y);
 				double s = -m12;
-				if (s >= 0.99999) {
-					ex = Math.PI / 2;
-					ey = Math.Atan2(-m20, m00);
-					ez = 0;
-				} else if (s <= -0.99999) {
-					ex = -Math.PI / 2;
-					ey = Math.Atan2(-m20, m00);
-					ez = 0;
-				} else {
-					ex = Math.Asin(s);
-					ey = Math.Atan2(m02, m22);
-					ez = Math.Atan2(m10, m11);
+				if (Math.Abs(s) >= 0.99999) {
+					return new Vector3(Wrap360(Math.Sign(s) * Math.PI / 2), Wrap360(Math.Atan2(-m20, m00)), 0f);
 				}
-				return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
+				return new Vector3(Wrap360(Math.Asin(s)), Wrap360(Math.Atan2(m02, m22)), Wrap360(Math.Atan2(m10, m11)));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap360(double rad) {
-			double d = rad * 180.0 / Math.PI;
-			d %= 360.0;
-			if (d <= 0) {
-				// no negative zero
-				d = d < 0 ? d + 360.0 : 0.0;
-			}
-			float f = (float)d;
+			double d = rad * 180.0 / Math.PI % 360.0;
+			float f = (float)(d < 0 ? d + 360.0 : d);
 			return f >= 360f ? 0f : f;
 		}
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis) {
-			Vector3 a = axis.normalized;
-			double h = angle * Math.PI / 360.0;
-			float s = (float)Math.Sin(h);
-			return new Quaternion(a.x * s, a.y * s, a.z * s, (float)Math.Cos(h));
-		}
+		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static Quaternion Inverse(Quaternion q) {
-			float n = Dot(q, q);
-			if (n < 1e-12f) {
-				return identity;
-			}
-			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		static Quaternion Normalize(Quaternion q) {
+			float n = (float)Math.Sqrt(Dot(q, q));
+			return n < 1e-12f ? identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
-
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-		public static Quaternion Normalize(Quaternion q) {
-			float m = (float)Math.Sqrt(Dot(q, q));
-			if (m < 1e-6f) {
-				return identity;
-			}
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-		public Quaternion normalized { get { return Normalize(this); } }
 
 		// Angle in degrees between two rotations
 		public static float Angle(Quaternion a, Quaternion b) {
@@ -322,31 +150,27 @@ namespace UnityEngine {
 			return d > 1f - 1e-6f ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
+		// The shortest way round
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
+			t = Mathf.Clamp01(t);
 			a = Normalize(a);
 			b = Normalize(b);
 			double d = Dot(a, b);
-			// shortest way round
 			if (d < 0) {
 				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 				d = -d;
 			}
 			if (d > 0.9995) {
-				return LerpUnclamped(a, b, t);
+				return Lerp(a, b, t);
 			}
-			double th = Math.Acos(Math.Min(d, 1.0));
-			double sn = Math.Sin(th);
-			double wa = Math.Sin((1 - t) * th) / sn;
-			double wb = Math.Sin(t * th) / sn;
-			return Normalize(new Quaternion(
-				(float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y),
-				(float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w)));
+			double th = Math.Acos(d), sn = Math.Sin(th);
+			double wa = Math.Sin((1 - t) * th) / sn, wb = Math.Sin(t * th) / sn;
+			return Normalize(new Quaternion((float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y), (float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w)));
 		}
 
 		// Normalized linear blend
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) {
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
+			t = Mathf.Clamp01(t);
 			if (Dot(a, b) < 0f) {
 				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			}
@@ -368,17 +192,6 @@ namespace UnityEngine {
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-
-		// Same rotation, as in Unity
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - 1e-6f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public bool Equals(Quaternion o) { return x == o.x && y == o.y && z == o.z && w == o.w; }
-		public override bool Equals(object o) { return o is Quaternion q && Equals(q); }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-		public override string ToString() {
-			return "(" + Fmt.F(x, 5) + ", " + Fmt.F(y, 5) + ", " + Fmt.F(z, 5) + ", " + Fmt.F(w, 5) + ")";
-		}
 	}
 
 	public struct Color : IEquatable<Color> {
@@ -393,26 +206,17 @@ namespace UnityEngine {
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-		public static Color Lerp(Color x, Color y, float t) { return LerpUnclamped(x, y, Mathf.Clamp01(t)); }
-		public static Color LerpUnclamped(Color x, Color y, float t) {
+		public static Color Lerp(Color x, Color y, float t) {
+			t = Mathf.Clamp01(t);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
 
 		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
 		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
-		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
-		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-		public static Color operator *(float d, Color x) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
 		// Approximate, as in Unity
 		public static bool operator ==(Color x, Color y) {
 			float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
@@ -433,18 +237,6 @@ namespace UnityEngine {
 		public float height;
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-
-		public float xMin { get { return x; } }
-		public float yMin { get { return y; } }
-		public float xMax { get { return x + width; } }
-		public float yMax { get { return y + height; } }
-		public Vector2 position { get { return new Vector2(x, y); } }
-		public Vector2 size { get { return new Vector2(width, height); } }
-
-		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public override string ToString() {
-			return "(x:" + Fmt.F(x, 2) + ", y:" + Fmt.F(y, 2) + ", width:" + Fmt.F(width, 2) + ", height:" + Fmt.F(height, 2) + ")";
-		}
 	}
 
 	// A screen mode: size and refresh rate
@@ -454,13 +246,10 @@ namespace UnityEngine {
 		public int refreshRate;
 
 		public Resolution(int width, int height, int refreshRate) { this.width = width; this.height = height; this.refreshRate = refreshRate; }
-		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
 	}
 
 	public struct LayerMask {
 		int mask;
-
-		public int value { get { return mask; } set { mask = value; } }
 
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int v) { LayerMask m = new LayerMask(); m.mask = v; return m; }
@@ -468,119 +257,28 @@ namespace UnityEngine {
 
 	public static class Mathf {
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(params float[] values) {
-			if (values.Length == 0) {
-				return 0f;
-			}
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] < m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
-		public static int Min(params int[] values) {
-			if (values.Length == 0) {
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] < m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Max(params float[] values) {
-			if (values.Length == 0) {
-				return 0f;
-			}
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] > m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
-		public static int Max(params int[] values) {
-			if (values.Length == 0) {
-				return 0;
-			}
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++) {
-				if (values[i] > m) {
-					m = values[i];
-				}
-			}
-			return m;
-		}
+		public static float Max(params float[] values) { return values.Length == 0 ? 0f : System.Linq.Enumerable.Max(values); }
+		public static int Max(params int[] values) { return values.Length == 0 ? 0 : System.Linq.Enumerable.Max(values); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-		public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
-		public static float LerpAngle(float a, float b, float t) {
-			float d = Repeat(b - a, 360f);
-			if (d > 180f) {
-				d -= 360f;
-			}
-			return a + d * Clamp01(t);
-		}
-		// Shortest difference between two angles, in degrees
-		public static float DeltaAngle(float current, float target) {
-			float d = Repeat(target - current, 360f);
-			if (d > 180f) {
-				d -= 360f;
-			}
-			return d;
-		}
-		public static float MoveTowards(float current, float target, float maxDelta) {
-			if (Math.Abs(target - current) <= maxDelta) {
-				return target;
-			}
-			return current + Math.Sign(target - current) * maxDelta;
-		}
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		// Halves round to even, as in Unity
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-		// 1 for zero too, as in Unity
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
-		public static float PingPong(float t, float length) {
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
-		}
-		public static bool Approximately(float a, float b) {
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-		}
 	}
 
 	// Repeatable: a fixed seed until InitState is called
@@ -589,13 +287,10 @@ namespace UnityEngine {
 		static System.Random rng = new System.Random(DefaultSeed);
 
 		public static void InitState(int seed) { rng = new System.Random(seed); }
-
 		// In [0, 1], both ends included
 		public static float value { get { return (rng.Next() & 0x7FFFFF) / (float)0x7FFFFF; } }
-
 		// Max included
 		public static float Range(float min, float max) { return min + (max - min) * value; }
-
 		// Max excluded; when min > max the result is in (max, min], as in Unity
 		public static int Range(int min, int max) {
 			if (min < max) {
