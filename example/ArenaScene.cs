@@ -64,7 +64,7 @@ public static partial class Scenes
 		flagController.flagGoat = Add<SpriteRenderer>(flag);
 
 		GameObject[] goals = Each(3, i => {
-			GameObject goal = Obj("FlagGoal" + (i + 1), level, new[] { -24f, 24f, 0f }[i], new[] { -12f, -12f, 12f }[i]);
+			GameObject goal = Obj("FlagGoal" + (i + 1), level, new[] { -22f, 20f, 0f }[i], new[] { -12f, -12f, 1f }[i]);
 			Add<Animator>(goal);
 			Circle(goal, 2, true).enabled = false;
 			Add<FlagGoalSensor>(goal);

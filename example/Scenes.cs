@@ -60,6 +60,7 @@ public static partial class Scenes
 		Physics2D.IgnoreLayerCollision(DeadLayer, DeadLayer);
 		Physics2D.IgnoreLayerCollision(DeadLayer, FlagLayer);
 		Physics2D.IgnoreLayerCollision(PlayerLayer, OpenDoorLayer);
+		Physics2D.IgnoreLayerCollision(PlayerLayer, EnemyLayer);
 		for (int layer = 0; layer < 32; layer++) {
 			if (layer != BulletLayer && layer != BigShotLayer && layer != EnemyLayer && layer != PlayerLayer) {
 				Physics2D.IgnoreLayerCollision(HitboxLayer, layer);

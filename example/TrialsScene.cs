@@ -63,7 +63,7 @@ public static partial class Scenes
 		GameObject room = Obj(name, level, x, 0);
 		Wall("Floor", room, 0, -15, 60, 2);
 		Wall("Ceiling", room, 0, 16, 60, 2);
-		Wall("Platform", room, 14, -4, 14, 1);
+		Wall("Platform", room, 14, -7, 14, 1);
 		RoomController controller = Add<RoomController>(room);
 		controller.respawners = Each(2, i => Teleporter(i + 1, room, i == 0 ? -18 : 18, -13));
 		return controller;

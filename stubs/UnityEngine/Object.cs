@@ -234,6 +234,6 @@ namespace UnityEngine {
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-		public static void print(object message) { Console.WriteLine(message); }
+		public static void print(object message) { Console.Error.WriteLine(message); }
 	}
 }
