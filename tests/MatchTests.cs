@@ -304,4 +304,21 @@ public class MatchTests
 		Assert.Equal(8, Game.Player(1).gameObject.layer);
 		Assert.Equal(13, Game.Player(2).gameObject.layer);
 	}
+
+	[Fact]
+	public void ABulletHittingAPlayerStillProtectedAfterRespawnIsNoKill()
+	{
+		GameManager gMan = Game.Match(1);
+		PlayerController target = Game.Player(2);
+		target.Die();
+		Game.Wait(2.1f);
+		Game.Button(2, InputControlType.Action1);
+		Game.Wait(3.05f);
+		Assert.True(target.damageDelay > 1);
+		target.transform.position = new Vector3(-10, -13, 0);
+		Game.Button(1, InputControlType.RightTrigger);
+		Game.Wait(0.3f);
+		Assert.Equal(8, target.gameObject.layer);
+		Assert.Equal(0, gMan.numShotsHitOthers[0]);
+	}
 }
