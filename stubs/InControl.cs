@@ -111,7 +111,7 @@ namespace InControl {
 			this.isNull = isNull;
 		}
 
-		public InputControl GetControl(InputControlType type) {
+		InputControl GetControl(InputControlType type) {
 			switch (type) {
 				case InputControlType.Action1: return Action1;
 				case InputControlType.Action2: return Action2;
@@ -130,12 +130,9 @@ namespace InControl {
 		}
 
 		// Host: press or release a button (a trigger goes to 1 or 0); seen from the next InputManager.Update
-		public void SetButton(InputControlType type, bool pressed) { SetValue(type, pressed ? 1f : 0f); }
-
-		// Host: an analog value in [0, 1], as a trigger pulled part way
-		public void SetValue(InputControlType type, float value) {
+		public void SetButton(InputControlType type, bool pressed) {
 			if (!isNull) {
-				raw[(int)type] = Mathf.Clamp01(value);
+				raw[(int)type] = pressed ? 1f : 0f;
 			}
 		}
 

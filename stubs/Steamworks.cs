@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace Steamworks {
 
 	public struct GameOverlayActivated_t {
-		public const int k_iCallback = 331;
 		public byte m_bActive;
 	}
 
@@ -32,8 +31,6 @@ namespace Steamworks {
 			return c;
 		}
 
-		public void Unregister() { registered.Remove(this); }
-
 		internal override Type EventType { get { return typeof(T); } }
 		internal override object Target { get { return func.Target; } }
 		internal override void Dispatch(object ev) { func((T)ev); }
@@ -54,7 +51,7 @@ namespace Steamworks {
 						Callback.registered.Remove(c);
 						continue;
 					}
-					if (c.EventType == ev.GetType() && Callback.registered.Contains(c)) {
+					if (c.EventType == ev.GetType()) {
 						c.Dispatch(ev);
 					}
 				}
@@ -77,8 +74,6 @@ public class SteamManager {
 
 	// Host: the stand-in client
 	public static void StartClient() { running = true; }
-
-	public static void StopClient() { running = false; }
 
 	// Host: open or close the overlay; the handlers get it on the next RunCallbacks
 	public static void OpenOverlay(bool active) {
