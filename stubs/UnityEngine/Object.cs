@@ -161,7 +161,6 @@ namespace UnityEngine {
 			}
 			return default(T);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public static GameObject Find(string name) {
 			foreach (GameObject go in Engine.ActiveObjects()) {
@@ -197,7 +196,6 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return gameObject.tag == t; }
 	}
 
 	public class Behaviour : Component {
@@ -214,7 +212,6 @@ namespace UnityEngine {
 				}
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
 	}
 
 	public class Coroutine : YieldInstruction {

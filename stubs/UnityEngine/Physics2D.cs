@@ -83,20 +83,14 @@ namespace UnityEngine {
 
 	public class Collision2D {
 		public Collider2D collider;
-		public Collider2D otherCollider;
 		public Rigidbody2D rigidbody;
-		public Vector2 relativeVelocity;
-		public Vector2 normal;
 		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
 	}
 
 	public struct RaycastHit2D {
 		public Collider2D collider;
 		public Vector2 point;
-		public Vector2 normal;
 		public float distance;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
@@ -214,12 +208,11 @@ namespace UnityEngine {
 				}
 				return;
 			}
-			Vector2 relative = (ra != null ? ra.velocity : Vector2.zero) - (rb != null ? rb.velocity : Vector2.zero);
 			Resolve(a, ra, rb, normal, depth);
 			Resolve(b, rb, ra, -normal, depth);
 			if (entered) {
-				Collision2D toA = new Collision2D { collider = b, otherCollider = a, rigidbody = rb, relativeVelocity = -relative, normal = -normal };
-				Collision2D toB = new Collision2D { collider = a, otherCollider = b, rigidbody = ra, relativeVelocity = relative, normal = normal };
+				Collision2D toA = new Collision2D { collider = b, rigidbody = rb };
+				Collision2D toB = new Collision2D { collider = a, rigidbody = ra };
 				messages.Add(() => { Deliver(a, "OnCollisionEnter2D", toA); Deliver(b, "OnCollisionEnter2D", toB); });
 			}
 		}
@@ -340,7 +333,7 @@ namespace UnityEngine {
 				}
 				float t = c.Radius >= 0 ? RayCircle(origin, dir, c.Center, c.Radius) : RayBox(origin, dir, c.Center, c.HalfSize);
 				if (t >= 0 && t <= distance && t < best.distance) {
-					best = new RaycastHit2D { collider = c, distance = t, point = origin + dir * t, normal = -dir };
+					best = new RaycastHit2D { collider = c, distance = t, point = origin + dir * t };
 				}
 			}
 			return best.collider != null ? best : new RaycastHit2D();

@@ -146,13 +146,10 @@ namespace UnityEngine {
 		public bool loop;
 		public bool ignoreListenerPause;
 		public bool isPlaying { get; private set; }
-		public Audio.AudioMixerGroup outputAudioMixerGroup;
-		public List<AudioClip> oneShots = new List<AudioClip>();
 
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { oneShots.Add(clip); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { oneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public static class AudioListener {
@@ -208,8 +205,6 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.Audio {
-
-	public class AudioMixerGroup : Object { }
 
 	// The mixer: exposed parameters set in decibels and read back.
 	public class AudioMixer : Object {

@@ -57,9 +57,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-
 		public Vector3 lossyScale {
 			get {
 				Vector3 s = localScale;
@@ -91,8 +88,6 @@ namespace UnityEngine {
 		}
 
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
@@ -104,7 +99,6 @@ namespace UnityEngine {
 
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Translate(Vector3 v) { position += v; }
 
 		public Transform Find(string path) {
 			Transform t = this;
