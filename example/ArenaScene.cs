@@ -83,7 +83,7 @@ public static partial class Scenes
 			return spawner;
 		});
 
-		GameManager gMan = LevelManager(4, zone, flag, goals, teleporters);
+		GameManager gMan = LevelManager(zone, flag, goals, teleporters);
 		zoneController.gameManager = gMan.gameObject;
 		flagController.gameManager = gMan;
 	}

@@ -442,7 +442,7 @@ public static partial class Scenes
 	}
 
 	// The level's game manager: camera, HUD, pause screen and match end sequence; the objects the mode uses come after.
-	static GameManager LevelManager(int playerCount, GameObject controlZone, GameObject flag, GameObject[] goals, GameObject[] teleporters)
+	static GameManager LevelManager(GameObject controlZone, GameObject flag, GameObject[] goals, GameObject[] teleporters)
 	{
 		GameObject root = Obj("!GameManager");
 		GameManager gMan = Add<GameManager>(root);

@@ -33,7 +33,7 @@ public static partial class Scenes
 
 		GameObject flag = Obj("Flag", level);
 		Add<SpriteRenderer>(flag);
-		GameManager gMan = LevelManager(1, Obj("ControlZone", level), flag, new GameObject[0], room1.respawners);
+		GameManager gMan = LevelManager(Obj("ControlZone", level), flag, new GameObject[0], room1.respawners);
 		gMan.transform.position = new Vector3(0, 0, 0);
 		TrialsGameManager trials = Add<TrialsGameManager>(gMan.gameObject);
 		trials.firstRoom = room1;

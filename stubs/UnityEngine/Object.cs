@@ -40,8 +40,7 @@ namespace UnityEngine {
 		public static GameObject Instantiate(GameObject original) { return Cloner.Clone(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.CloneObject(original); }
 		public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) {
-			GameObject copy = Cloner.Clone(original, position, rotation);
-			return copy;
+			return Cloner.Clone(original, position, rotation);
 		}
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
@@ -172,8 +171,12 @@ namespace UnityEngine {
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) {
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
+			foreach (GameObject go in Engine.ActiveObjects()) {
+				if (go.tag == tag) {
+					return go;
+				}
+			}
+			return null;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			List<GameObject> found = new List<GameObject>();
