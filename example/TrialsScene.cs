@@ -15,12 +15,9 @@ public static partial class Scenes
 		Wall("OuterLeft", level, -29, 0, 2, 34);
 		Wall("OuterRight", level, 89, 0, 2, 34);
 
-		// The doorway between the rooms holds one sensor for each room, and the far door ends the level
+		// The doorway between the rooms holds a door for each room, and the far door ends the level
 		DoorSensor toRoom2 = Door(level, "DoorToRoom2", 30, -11, -6, room2, DoorSensor.Direction.Right);
-		DoorSensor toRoom1 = Door(level, "DoorToRoom1", 30, -11, 9, room1, DoorSensor.Direction.Left);
-		Object.Destroy(toRoom1.doorVisuals.gameObject);
-		toRoom1.doorVisuals = toRoom2.doorVisuals;
-		toRoom1.bubbleCollider = toRoom2.bubbleCollider;
+		DoorSensor toRoom1 = Door(level, "DoorToRoom1", 30, -11, 6, room1, DoorSensor.Direction.Left);
 		DoorSensor levelEnd = Door(level, "LevelEnd", 87, -11, -6, null, DoorSensor.Direction.Right);
 		levelEnd.isLevelEnd = true;
 		room1.doors.Add(toRoom2);

@@ -103,6 +103,17 @@ public class PowerupTests
 	}
 
 	[Fact]
+	public void ABeamKillIsCountedForThePlayerWhoFiredIt()
+	{
+		GameManager gMan = Game.Match(1, 3);
+		Game.Player(2).beamCannonReady = true;
+		Game.Button(2, InputControlType.RightTrigger);
+		Game.Wait(2.4f);
+		Assert.Equal(13, Game.Player(3).gameObject.layer);
+		Assert.Equal(new[] { 0, 1, 0 }, gMan.numShotsHitOthers.Take(3));
+	}
+
+	[Fact]
 	public void TheBeamCannonBreaksABlockInItsWay()
 	{
 		Game.Match(1, 1);

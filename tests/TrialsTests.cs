@@ -54,10 +54,12 @@ public class TrialsTests
 		GameObject saw = GameObject.Find("Sawblade1");
 		Assert.NotEqual(0, saw.GetComponent<Rigidbody2D>().velocity.x);
 		Assert.Equal(0, GameObject.Find("Sawblade2").GetComponent<Rigidbody2D>().velocity.x);
+		DoorSensor door = GameObject.Find("DoorToRoom2").GetComponent<DoorSensor>();
+		Game.Wait(1.6f);
+		Assert.True(door.bubbleCollider.enabled);
 
 		ShootDown(saw);
 		Game.Wait(1.6f);
-		DoorSensor door = GameObject.Find("DoorToRoom2").GetComponent<DoorSensor>();
 		Assert.False(door.bubbleCollider.enabled);
 		Walk(KeyCode.D, 2);
 		Game.Wait(3);
@@ -66,7 +68,7 @@ public class TrialsTests
 		Assert.False(robot.forceWalk);
 		GameObject saw2 = GameObject.Find("Sawblade2");
 		Assert.NotEqual(0, saw2.GetComponent<Rigidbody2D>().velocity.x);
-		Assert.True(door.bubbleCollider.enabled);
+		Assert.True(GameObject.Find("DoorToRoom1").GetComponent<DoorSensor>().bubbleCollider.enabled);
 
 		ShootDown(saw2);
 		Game.Wait(1.6f);

@@ -1106,6 +1106,7 @@ public class PlayerController : MonoBehaviour {
 			beamStart.GetComponent<Renderer>().enabled = true;
 			beamEnd.GetComponent<Renderer>().enabled = true;
 			beamEnd.GetComponent<DeathBeamBehaviour>().beamActive = true;
+			beamEnd.GetComponent<DeathBeamBehaviour>().spawningPlayerNum = playerNum; // the end piece deals this player's damage too
 
 			mainCamera.GetComponent<ScreenShake>().magnitude = 0.2f;
 			mainCamera.GetComponent<ScreenShake>().duration = 2f; // longer trembling

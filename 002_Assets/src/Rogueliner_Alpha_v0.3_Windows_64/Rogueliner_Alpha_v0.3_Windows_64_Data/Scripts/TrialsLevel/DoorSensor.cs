@@ -42,6 +42,7 @@ public class DoorSensor : MonoBehaviour
     }
     public void Close()
     {
+        StopAllCoroutines(); // a close wins over an open still waiting
         StartCoroutine(AlterDoorState(false, 0.01f));
     }
 
