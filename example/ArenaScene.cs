@@ -71,8 +71,9 @@ public static partial class Scenes
 			return goal;
 		});
 
+		// The powerup spawners beside the platform, within a double jump of the floor
 		GameObject[] spawners = Each(2, i => {
-			GameObject spawner = Obj("PowerupSpawner" + (i + 1), level, i == 0 ? -12 : 12, 6);
+			GameObject spawner = Obj("PowerupSpawner" + (i + 1), level, i == 0 ? -12 : 12, -6);
 			spawner.tag = "PowerupSpawner";
 			Box(spawner, 2, 2, true);
 			Add<Animator>(spawner);

@@ -186,11 +186,14 @@ public static partial class Scenes
 		Add<Rigidbody2D>(robot).gravityScale = 0;
 		Add<MenuBackgroundCharController>(robot).moveSpeed = 3;
 		Anim("RobotSprite", robot);
-		GameObject drift = Obj("CameraDrift", null, 0, 100);
-		Add<CameraDrift>(drift).driftObject = Obj("DriftObject", drift);
+		// The drift's targets are about the world's origin; the drawn background follows it at half the distance
+		GameObject drift = Obj("CameraDrift", null, 0, 0);
+		CameraDrift cameraDrift = Add<CameraDrift>(drift);
+		cameraDrift.driftObject = Obj("DriftObject", drift);
+		cameraDrift.background = Add<SpriteRenderer>(Obj("MenuBackground", drift, 0, 0, 30)).gameObject;
 	}
 
-	static void RadialFill(GameObject parent, MainMenuManager m, float x, float y, int icon)
+	static RadialFillButtonController RadialFill(GameObject parent, MainMenuManager m, float x, float y, int icon)
 	{
 		GameObject button = Obj("RadialFillButton" + icon, parent, x, y);
 		RadialFillButtonController fill = Add<RadialFillButtonController>(button);
@@ -198,6 +201,7 @@ public static partial class Scenes
 		fill.iconToShow = icon;
 		fill.loadingBar = Add<UnityEngine.UI.Image>(button);
 		fill.buttonAnimator = Add<Animator>(button);
+		return fill;
 	}
 
 	// The seven modifications, their states and the conditions under which one locks or disables another.

@@ -154,6 +154,8 @@ public static class Program
 	{
 		List<string> texts = new List<string>();
 		Camera cam = Camera.main;
+		MainMenuManager menu = Engine.AllObjects().Select(go => go.GetComponent<MainMenuManager>()).FirstOrDefault(m => m != null);
+		TMP_Text[] menuEntries = menu == null ? new TMP_Text[0] : new TMP_Text[] { menu.versusText, menu.trialsText, menu.optionsText, menu.quitText };
 		foreach (GameObject go in Engine.AllObjects()) {
 			if (!go.activeInHierarchy) {
 				continue;
@@ -165,8 +167,9 @@ public static class Program
 				continue;
 			}
 			if (tmp is TextMeshProUGUI ? OnScreen(go) : InView(cam, go.transform.position)) {
-				bool glowing = tmp != null && tmp.fontMaterial != null && tmp.fontMaterial.name.Contains("Glow");
-				texts.Add((glowing ? "> " : "") + text.Trim());
+				// Selected: a glowing text, or the main menu's entry drawn with its base material among those drawn off
+				bool selected = tmp != null && tmp.fontMaterial != null && (tmp.fontMaterial.name.Contains("Glow") || menuEntries.Contains(tmp) && tmp.fontMaterial == menu.menuTextBase);
+				texts.Add((selected ? "> " : "") + text.Trim());
 			}
 		}
 		texts.AddRange(GUI.labels);

@@ -346,8 +346,8 @@ public static partial class Scenes
 		controller.repulsorEnemyAffectedLayers = Mask(BulletLayer, BigShotLayer);
 		controller.beamStart = Obj("BeamStart", bulletOrigin);
 		Add<SpriteRenderer>(controller.beamStart).enabled = false;
-		controller.beamEnd = BeamPiece("BeamEnd", bulletOrigin);
-		controller.beamMid = Each(10, i => BeamPiece("BeamMid" + i, bulletOrigin));
+		controller.beamEnd = BeamPiece("BeamEnd", bulletOrigin, Vector3.one);
+		controller.beamMid = Each(10, i => BeamPiece("BeamMid" + i, bulletOrigin, new Vector3(0.5f, 0.2f, 0.2f)));
 		controller.TorsoOffSprites = torsoOff;
 		controller.TorsoShieldArmSprites = torsoShieldArm;
 		controller.TorsoShieldLights = torsoShieldLights;
@@ -375,12 +375,14 @@ public static partial class Scenes
 		return controller;
 	}
 
-	static GameObject BeamPiece(string name, GameObject parent)
+	// A beam piece at its scale in the scene, 2.56 x 0.6 units at that scale
+	static GameObject BeamPiece(string name, GameObject parent, Vector3 scale)
 	{
 		GameObject piece = Obj(name, parent);
+		piece.transform.localScale = scale;
 		Add<SpriteRenderer>(piece).enabled = false;
 		Add<DeathBeamBehaviour>(piece);
-		Box(piece, 2.56f, 0.6f, true).enabled = false;
+		Box(piece, 2.56f / scale.x, 0.6f / scale.y, true).enabled = false;
 		return piece;
 	}
 
@@ -496,6 +498,7 @@ public static partial class Scenes
 			return pointer;
 		});
 		gMan.matchEndSequence = MatchEnd(root);
+		RadialFill(gMan.matchEndSequence.pressXButton, null, 0, 0, 0).gMan = gMan;
 		PauseScreen(root);
 
 		PlayerRespawner respawner = Add<PlayerRespawner>(root);

@@ -44,12 +44,12 @@ namespace UnityEngine {
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 
-		// The attached pads' names
+		// The attached pads' names, as the operating system gives them: a DualShock 4 is Sony's "Wireless Controller"
 		public static string[] GetJoystickNames() {
 			var devices = InControl.InputManager.Devices;
 			string[] names = new string[devices.Count];
 			for (int i = 0; i < names.Length; i++) {
-				names[i] = devices[i].Name;
+				names[i] = devices[i].Name == "PlayStation 4 Controller" ? "Sony Computer Entertainment Wireless Controller" : devices[i].Name;
 			}
 			return names;
 		}
