@@ -40,6 +40,11 @@ public class MenuTests
 		Assert.False(Application.quitRequested);
 		Game.Key(Return);
 		Assert.True(Application.quitRequested);
+
+		// With a fifth pad plugged in, the menu still takes a confirm
+		Game.Start(0, 5);
+		Game.Key(Return);
+		Assert.Equal("MainMenu", Game.Menu.guiMode);
 	}
 
 	[Fact]

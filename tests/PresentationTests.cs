@@ -40,6 +40,13 @@ public class PresentationTests
 		Game.Wait(0.1f);
 		Assert.Equal(0.75f, cam.rect.width, 4);
 		Assert.Equal(0.125f, cam.rect.x, 4);
+		Assert.Equal(1, cam.rect.height, 4);
+
+		// A level loaded in a wide window starts pillarboxed
+		Scenes.Install();
+		Screen.SetResolution(2560, 1080, false);
+		Engine.LoadScene(1);
+		Assert.Equal(new Rect(0.125f, 0, 0.75f, 1), Camera.main.rect);
 	}
 
 	[Fact]

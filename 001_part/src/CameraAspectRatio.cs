@@ -37,6 +37,7 @@ public class CameraAspectRatio : MonoBehaviour
         else
         {
             // Scale and center in the x direction
+            screenCameraHeight = 1.0f;
             var targetAspectRatioW = referenceHeight * (targetAspectWidth / targetAspectHeight);
             screenCameraWidth = targetAspectRatioW / referenceWidth;
             adjustCamX = (1.0f - screenCameraWidth) / 2.0f;

@@ -367,7 +367,7 @@ public class MainMenuManager : MonoBehaviour
 
             }
 
-            for (int i = 0; i < InputManager.Devices.Count; i++)
+            for (int i = 0; i < InputManager.Devices.Count && i < 4; i++)
             {
                 if (InputManager.Devices[i].Name == "PlayStation 4 Controller" || forcePSIcons)
                 {

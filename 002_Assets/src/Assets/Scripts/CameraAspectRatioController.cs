@@ -30,6 +30,7 @@ public class CameraAspectRatioController : MonoBehaviour
         {
             float windowAspectWidth = windowAspectHeight * (targetAspectWidth/ targetAspectHeight);
             scaleWidth = windowAspectWidth / windowAspect;
+            scaleHeight = 1.0f;
 
             // Widen
             x = (1.0f - scaleWidth) / 2.0f;

@@ -130,7 +130,7 @@ public class PlayerRespawner : MonoBehaviour
 
         if(deviceCount > 0 && gMan.guiMode == "InGame")
         {
-            for (int i = 0; i < deviceCount; i++)
+            for (int i = 0; i < deviceCount && i < 4; i++)
             {
                 if (respawnEnabled[i]) // If this controller needs to spawn, await input
                 {
