@@ -18,30 +18,26 @@ public class CameraAspectRatio : MonoBehaviour
     {
         float referenceWidth = Screen.width;
         float referenceHeight = Screen.height;
-        var targetAspectRatio = referenceWidth * (targetAspectHeight / targetAspectWidth);
+        var scaledWindowHeight = referenceWidth * (targetAspectHeight / targetAspectWidth);
         var screenCameraWidth = 1.0f;
         var screenCameraHeight = 1.0f;
         var screenCameraX = 0.0f;
         var screenCameraY = 0.0f;
-        var adjustCamX = 0.0f;
-        var adjustCamY = 0.0f;
 
         // Scale and center in the y direction
-        screenCameraHeight = targetAspectRatio / referenceHeight;
+        screenCameraHeight = scaledWindowHeight / referenceHeight;
         if (screenCameraHeight <= 1.0f)
         {
             // Scale height to fit target
-            adjustCamY = (1.0f - screenCameraHeight) / 2.0f;
-            screenCameraY = adjustCamY;
+            screenCameraY = (1.0f - screenCameraHeight) / 2.0f;
         }
         else
         {
             // Scale and center in the x direction
             screenCameraHeight = 1.0f;
-            var targetAspectRatioW = referenceHeight * (targetAspectWidth / targetAspectHeight);
-            screenCameraWidth = targetAspectRatioW / referenceWidth;
-            adjustCamX = (1.0f - screenCameraWidth) / 2.0f;
-            screenCameraX = adjustCamX;
+            var scaledWindowWidth = referenceHeight * (targetAspectWidth / targetAspectHeight);
+            screenCameraWidth = scaledWindowWidth / referenceWidth;
+            screenCameraX = (1.0f - screenCameraWidth) / 2.0f;
         }
         var r = new Rect();
         r.x = screenCameraX;

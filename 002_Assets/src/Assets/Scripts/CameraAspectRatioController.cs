@@ -15,21 +15,21 @@ public class CameraAspectRatioController : MonoBehaviour
     void Update()
     {
         // determine the game window's current aspect ration
-        float windowAspect = Screen.width;
-        float windowAspectHeight = Screen.height;
+        float windowWidth = Screen.width;
+        float windowHeight = Screen.height;
 
         // current viewport height should be scale by this amount
         float scaleWidth = 1.0f;
         float scaleHeight = 1.0f;
         float x = 0f, y = 0f;
 
-        float scaledWindowHeight = windowAspect * (targetAspectHeight / targetAspectWidth);
-        scaleHeight = scaledWindowHeight / windowAspectHeight;
+        float scaledWindowHeight = windowWidth * (targetAspectHeight / targetAspectWidth);
+        scaleHeight = scaledWindowHeight / windowHeight;
 
         if (scaleHeight > 1.0)
         {
-            float windowAspectWidth = windowAspectHeight * (targetAspectWidth/ targetAspectHeight);
-            scaleWidth = windowAspectWidth / windowAspect;
+            float scaledWindowWidth = windowHeight * (targetAspectWidth/ targetAspectHeight);
+            scaleWidth = scaledWindowWidth / windowWidth;
             scaleHeight = 1.0f;
 
             // Widen

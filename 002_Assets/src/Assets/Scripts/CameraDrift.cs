@@ -56,10 +56,9 @@ public class CameraDrift : MonoBehaviour
         driftObject.transform.position = Vector3.Lerp(driftObject.transform.position, currentTarget, directionTimeout);
 
         // Figure out when we're close enough, then we'll reset for a new target
-        Vector3 temp = currentTarget - driftObject.transform.position;
-        float temparino = temp.sqrMagnitude;
+        float sqrDistanceToTarget = (currentTarget - driftObject.transform.position).sqrMagnitude;
 
-        if (temparino < 0.0001)
+        if (sqrDistanceToTarget < 0.0001)
         {
             changeTarget = true;
             directionTimeout = 0;
