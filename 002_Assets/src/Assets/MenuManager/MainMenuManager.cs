@@ -59,7 +59,7 @@ public class MainMenuManager : MonoBehaviour
     private bool[] charAvailable = { true, true, true, true };
     private float availableControllers = 0;
 
-    private Color[] charColorBright = { new Color((1f), 0.501960814f, 0.1764706f, 1f), new Color(1f, 0.3215686f, 0.9803922f, 1f), new Color(0.3019608f, 1f, 0.3921569f, 1f), new Color(0.2352941f, 0.9098039f, 0.9568627f, 1f) };
+    private Color[] charColorBright = { new Color(1f, 0.5019608f, 0.1764706f, 1f), new Color(1f, 0.3215686f, 0.9803922f, 1f), new Color(0.3019608f, 1f, 0.3921569f, 1f), new Color(0.2352941f, 0.9098039f, 0.9568627f, 1f) };
     private Color[] charColorDark = { new Color(0.4901961f, 0.2666667f, 0.09803922f, 1f), new Color(0.4901961f, 0.1647059f, 0.4705882f, 1f), new Color(0.1450981f, 0.4901961f, 0.1960784f, 1f), new Color(0.1176471f, 0.4392157f, 0.4862745f, 1f) };
 
     private float textFlash;
@@ -185,7 +185,6 @@ public class MainMenuManager : MonoBehaviour
 
         resolutions = Screen.resolutions;
 
-        Resolution res = Screen.currentResolution;
         currentRes = -1;
 
         // create new resolution menu options with the same X and Y values and old options
@@ -230,7 +229,7 @@ public class MainMenuManager : MonoBehaviour
 
         if (GameObject.FindGameObjectWithTag("SavedData") == null)
         {
-            GameObject sD = Instantiate(savedDataPrefab);
+            Instantiate(savedDataPrefab);
         }
         savedDataScript = GameObject.FindWithTag("SavedData").GetComponent<SavedMatchData>();
         audioManager = GameObject.FindWithTag("Music");
@@ -420,10 +419,10 @@ public class MainMenuManager : MonoBehaviour
         bool[] padRightPressedIndiv = new bool[4];
         bool[] padLeftPressedIndiv = new bool[4];
 
-        bool padScreenShot = false;
+        bool padSelectHeld = false;
 
-        bool padPause = false;
-        bool padStats = false;
+        bool padBackHeld = false;
+        bool padConfirmHeld = false;
 
         for (int i = 0; i < 4; i++) // check all active devices
         {
@@ -488,17 +487,17 @@ public class MainMenuManager : MonoBehaviour
 
                 if (InputManager.Devices[i].Action2.IsPressed && !loadingInProgress)
                 {
-                    padPause = true;
+                    padBackHeld = true;
                 }
 
                 if (InputManager.Devices[i].Action4.IsPressed)
                 {
-                    padStats = true;
+                    padConfirmHeld = true;
                 }
 
                 if (InputManager.Devices[i].Action1.IsPressed && !loadingInProgress)
                 {
-                    padScreenShot = true;
+                    padSelectHeld = true;
                 }
             }
 
@@ -536,13 +535,13 @@ public class MainMenuManager : MonoBehaviour
 
         if (Input.GetKey(KeyCode.Escape) && !loadingInProgress)
         {
-            padPause = true;
+            padBackHeld = true;
         }
 
         if (Input.GetKey(KeyCode.Return) && !loadingInProgress)
         {
-            padStats = true;
-            padScreenShot = true;
+            padConfirmHeld = true;
+            padSelectHeld = true;
         }
 
         selectionIcon.position = Vector3.Lerp(selectionIcon.position, currentSelectPoint.position, 10f * Time.deltaTime);
@@ -789,18 +788,18 @@ public class MainMenuManager : MonoBehaviour
 
 
             // timed back button
-            if (padPause && backButtonTimer < 1f) // back button hold
+            if (padBackHeld && backButtonTimer < 1f) // back button hold
             {
                 backButtonTimer += Time.deltaTime;
             }
-            else if (padPause && backButtonTimer >= 1f)
+            else if (padBackHeld && backButtonTimer >= 1f)
             {
                 backButtonTimer = 0f;
                 guiMode = "MainMenu";
                 currentSelection = "Options";
                 selectionIcon.position = selectPointOptions.position;
             }
-            else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+            else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
             {
                 backButtonTimer -= Time.deltaTime;
             }
@@ -818,16 +817,16 @@ public class MainMenuManager : MonoBehaviour
             }
 
             // timed back button
-            if (padPause && backButtonTimer < 1f) // back button hold
+            if (padBackHeld && backButtonTimer < 1f) // back button hold
             {
                 backButtonTimer += Time.deltaTime;
             }
-            else if (padPause && backButtonTimer >= 1f)
+            else if (padBackHeld && backButtonTimer >= 1f)
             {
                 backButtonTimer = 0f;
                 guiMode = "OptionsScreen";
             }
-            else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+            else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
             {
                 backButtonTimer -= Time.deltaTime;
             }
@@ -858,18 +857,18 @@ public class MainMenuManager : MonoBehaviour
             if (!loadingInProgress)
             {
                 // timed back button
-                if (padPause && backButtonTimer < 1f) // back button hold
+                if (padBackHeld && backButtonTimer < 1f) // back button hold
                 {
                     backButtonTimer += Time.deltaTime;
                 }
-                else if (padPause && backButtonTimer >= 1f)
+                else if (padBackHeld && backButtonTimer >= 1f)
                 {
                     backButtonTimer = 0f;
                     guiMode = "MainMenu";
                     currentSelection = "Trials";
                     selectionIcon.position = selectPointTrials.position;
                 }
-                else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+                else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
                 {
                     backButtonTimer -= Time.deltaTime;
                 }
@@ -966,11 +965,11 @@ public class MainMenuManager : MonoBehaviour
 
 
             // timed back button
-            if (padPause && backButtonTimer < 1f) // back button hold
+            if (padBackHeld && backButtonTimer < 1f) // back button hold
             {
                 backButtonTimer += Time.deltaTime;
             }
-            else if (padPause && backButtonTimer >= 1f)
+            else if (padBackHeld && backButtonTimer >= 1f)
             {
                 backButtonTimer = 0f;
                 guiMode = "MainMenu";
@@ -988,7 +987,7 @@ public class MainMenuManager : MonoBehaviour
                 gameManager.GetComponent<GameManager>().MainMenuReset(10);
 
             }
-            else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+            else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
             {
                 backButtonTimer -= Time.deltaTime;
             }
@@ -1074,11 +1073,11 @@ public class MainMenuManager : MonoBehaviour
 
 
                                 // timed confirm button
-                                if (padStats && confirmButtonTimer < 1f) // confirm button hold
+                                if (padConfirmHeld && confirmButtonTimer < 1f) // confirm button hold
                                 {
                                     confirmButtonTimer += Time.deltaTime;
                                 }
-                                else if (padStats && confirmButtonTimer >= 1f)
+                                else if (padConfirmHeld && confirmButtonTimer >= 1f)
                                 {
                                     confirmButtonTimer = 0f;
 
@@ -1100,7 +1099,7 @@ public class MainMenuManager : MonoBehaviour
                 }
             }
 
-            if (!padStats && confirmButtonTimer > 0f) // confirm button release && not yet held full duration
+            if (!padConfirmHeld && confirmButtonTimer > 0f) // confirm button release && not yet held full duration
             {
                 confirmButtonTimer -= Time.deltaTime;
             }
@@ -1126,11 +1125,11 @@ public class MainMenuManager : MonoBehaviour
             }
 
             // timed back button
-            if (padPause && backButtonTimer < 1f) // back button hold
+            if (padBackHeld && backButtonTimer < 1f) // back button hold
             {
                 backButtonTimer += Time.deltaTime;
             }
-            else if (padPause && backButtonTimer >= 1f)
+            else if (padBackHeld && backButtonTimer >= 1f)
             {
                 gameManager.GetComponent<GameManager>().MainMenuReset(10);
                 backButtonTimer = 0f;
@@ -1156,7 +1155,7 @@ public class MainMenuManager : MonoBehaviour
                     modOp.currentModState = 0;
                 }
             }
-            else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+            else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
             {
                 backButtonTimer -= Time.deltaTime;
             }
@@ -1305,11 +1304,11 @@ public class MainMenuManager : MonoBehaviour
             }
 
             // timed back button
-            if (padPause && backButtonTimer < 1f) // back button hold
+            if (padBackHeld && backButtonTimer < 1f) // back button hold
             {
                 backButtonTimer += Time.deltaTime;
             }
-            else if (padPause && backButtonTimer >= 1f)
+            else if (padBackHeld && backButtonTimer >= 1f)
             {
                 modOptions[selectedModOption].selected = false;
                 backButtonTimer = 0f;
@@ -1317,7 +1316,7 @@ public class MainMenuManager : MonoBehaviour
                 selectionIcon.position = selectPointModifications.position;
                 guiMode = "MatchSettings";
             }
-            else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+            else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
             {
                 backButtonTimer -= Time.deltaTime;
             }
@@ -1397,14 +1396,14 @@ public class MainMenuManager : MonoBehaviour
 
                 ButtonSwap(levelSelectText, true);
 
-                if (padRightPressed && selectedLevel < 7 && !loadingInProgress && !padScreenShot)
+                if (padRightPressed && selectedLevel < 7 && !loadingInProgress && !padSelectHeld)
                 {
 
                     selectedLevel++;
                     levelSelectArrowForward.SetTrigger("Pulse");
                     SFX(3);
                 }
-                else if (padLeftPressed && selectedLevel > 1 && !loadingInProgress && !padScreenShot)
+                else if (padLeftPressed && selectedLevel > 1 && !loadingInProgress && !padSelectHeld)
                 {
 
                     selectedLevel--;
@@ -1413,11 +1412,11 @@ public class MainMenuManager : MonoBehaviour
                 }
 
                 // timed confirm button
-                if (padScreenShot && confirmButtonTimer < 1f) // confirm button hold
+                if (padSelectHeld && confirmButtonTimer < 1f) // confirm button hold
                 {
                     confirmButtonTimer += Time.deltaTime;
                 }
-                else if (padScreenShot && confirmButtonTimer >= 1f)
+                else if (padSelectHeld && confirmButtonTimer >= 1f)
                 {
                     confirmButtonTimer = 0f;
 
@@ -1478,7 +1477,7 @@ public class MainMenuManager : MonoBehaviour
                     SFX(4);
                     StartCoroutine(StartGame());
                 }
-                else if (!padScreenShot && confirmButtonTimer > 0f) // confirm button release && not yet held full duration
+                else if (!padSelectHeld && confirmButtonTimer > 0f) // confirm button release && not yet held full duration
                 {
                     confirmButtonTimer -= Time.deltaTime;
                 }
@@ -1489,11 +1488,11 @@ public class MainMenuManager : MonoBehaviour
 
 
                 // timed back button
-                if (padPause && backButtonTimer < 1f) // back button hold
+                if (padBackHeld && backButtonTimer < 1f) // back button hold
                 {
                     backButtonTimer += Time.deltaTime;
                 }
-                else if (padPause && backButtonTimer >= 1f)
+                else if (padBackHeld && backButtonTimer >= 1f)
                 {
                     backButtonTimer = 0f;
                     currentSelection = "ConfirmSettings";
@@ -1501,7 +1500,7 @@ public class MainMenuManager : MonoBehaviour
                     selectedLevel = 1;
                     guiMode = "MatchSettings";
                 }
-                else if (!padPause && backButtonTimer > 0f) // back button release && not yet held full duration
+                else if (!padBackHeld && backButtonTimer > 0f) // back button release && not yet held full duration
                 {
                     backButtonTimer -= Time.deltaTime;
                 }
@@ -1709,11 +1708,11 @@ public class MainMenuManager : MonoBehaviour
         bool levelArrowBack = false;
         bool levelArrowFwd = false;
 
-        if (currentSelection == "Level" && selectedLevel != 1 && !padScreenShot)
+        if (currentSelection == "Level" && selectedLevel != 1 && !padSelectHeld)
         {
             levelArrowBack = true;
         }
-        if (currentSelection == "Level" && selectedLevel != 7 && !padScreenShot)
+        if (currentSelection == "Level" && selectedLevel != 7 && !padSelectHeld)
         {
             levelArrowFwd = true;
         }
