@@ -287,8 +287,8 @@ public class GameManager : MonoBehaviour
 
 		//MANIPULATES POWERUP SPAWNERS DEPENDING ON MOD SETTINGS
 		powerupSpawns = GameObject.FindGameObjectsWithTag("PowerupSpawner");
-		for (int plyr = 0; plyr < powerupSpawns.Length; plyr++) {
-			powerupSpawns[plyr].GetComponent<PowerupSpawnpointController>().gMan = this;
+		for (int i = 0; i < powerupSpawns.Length; i++) {
+			powerupSpawns[i].GetComponent<PowerupSpawnpointController>().gMan = this;
 		}
 
 		totalPlaying = 4; //Changes if not all 4 are playing;
@@ -403,8 +403,8 @@ public class GameManager : MonoBehaviour
 		  
 				clockObject.text = formattedTime;
 				if (currentTime == 0 && !winnerDeclared) {
-					bool [] plyr = new bool[4];
-					int firstPlace = 0;
+					bool [] inFirstPlace = new bool[4];
+					int firstPlaceCount = 0;
 					for (int i = 0; i < 4; i++) {
 						matchEndSequence.numCoresCollected[i] = (int)playerScore[i];
 						playerScore [i] += numShotsHitOthers [i];
@@ -412,8 +412,8 @@ public class GameManager : MonoBehaviour
 					//Check if there's a tie
 					for (int i = 0; i < 4; i++) {
 						if (playerScore [i] == Mathf.Max (playerScore)) {
-							plyr [i] = true;
-							firstPlace++;
+							inFirstPlace [i] = true;
+							firstPlaceCount++;
 						}
 					}
 					for (int i = 0; i < 4; i++) {
@@ -421,11 +421,11 @@ public class GameManager : MonoBehaviour
 					}
 
 					//If there's a tie, skip the numbers
-					if (firstPlace > 1) {
+					if (firstPlaceCount > 1) {
 						StartCoroutine (PlayerWin (10));
 					} else {
 						for (int i = 0; i < 4; i++) {
-							if (plyr [i] == true) {
+							if (inFirstPlace [i] == true) {
 								StartCoroutine (PlayerWin (i));
 							}
 						}
@@ -511,14 +511,14 @@ public class GameManager : MonoBehaviour
 				}
 
 				if (selectNewGoal) {
-					int temp = Random.Range (0, flagGoals.Length);
-					if (temp == activeGoal) {
-						temp++;
+					int newGoal = Random.Range (0, flagGoals.Length);
+					if (newGoal == activeGoal) {
+						newGoal++;
 					}
-					if (temp == flagGoals.Length) {
-						temp = 0;
+					if (newGoal == flagGoals.Length) {
+						newGoal = 0;
 					}
-					activeGoal = temp;
+					activeGoal = newGoal;
 					selectNewGoal = false;
 				}
 
@@ -615,8 +615,8 @@ public class GameManager : MonoBehaviour
 			if (powerupsEnabled) {
 				if (burstShotSpawnOn || bigShotSpawnOn || repulsorSpawnOn || beamCannonSpawnOn) {
 					powerupTriggerReady = true;
-					for (int plyr = 0; plyr < powerupSpawns.Length; plyr++) {
-						if (powerupSpawns [plyr].GetComponent<PowerupSpawnpointController> ().blocked == true) {
+					for (int i = 0; i < powerupSpawns.Length; i++) {
+						if (powerupSpawns [i].GetComponent<PowerupSpawnpointController> ().blocked == true) {
 							powerupTriggerReady = false;
 							break;
 						}
@@ -627,8 +627,8 @@ public class GameManager : MonoBehaviour
 						powerupTimer = powerupTimeLimit - 3;
 					}
 					if (powerupTimer >= powerupTimeLimit && powerupTriggerReady == true) {
-						for (int plyr = 0; plyr < powerupSpawns.Length; plyr++) {
-							powerupSpawns [plyr].GetComponent<PowerupSpawnpointController> ().platformActive = true;
+						for (int i = 0; i < powerupSpawns.Length; i++) {
+							powerupSpawns [i].GetComponent<PowerupSpawnpointController> ().platformActive = true;
 						}
 						powerupTimer = 0;
 					}

@@ -34,18 +34,18 @@ public class PowerupAndPickupController : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        GameObject[] temp = new GameObject[4];
+        GameObject[] playerObjects = new GameObject[4];
 
-        temp[0] = GameObject.FindGameObjectWithTag("Player1");
-        temp[1] = GameObject.FindGameObjectWithTag("Player2");
-        temp[2] = GameObject.FindGameObjectWithTag("Player3");
-        temp[3] = GameObject.FindGameObjectWithTag("Player4");
+        playerObjects[0] = GameObject.FindGameObjectWithTag("Player1");
+        playerObjects[1] = GameObject.FindGameObjectWithTag("Player2");
+        playerObjects[2] = GameObject.FindGameObjectWithTag("Player3");
+        playerObjects[3] = GameObject.FindGameObjectWithTag("Player4");
 
         for (int i = 0; i < 4; i++)
         {
-            if(temp[i] != null)
+            if(playerObjects[i] != null)
             {
-                player[i] = temp[i].GetComponent<PlayerController>();
+                player[i] = playerObjects[i].GetComponent<PlayerController>();
             }
         }
 

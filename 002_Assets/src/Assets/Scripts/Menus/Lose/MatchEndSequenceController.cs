@@ -340,13 +340,13 @@ public class MatchEndSequenceController : MonoBehaviour
 					new Vector3(plFrameXPosStart[i], 0.0f, plframeZPosStart) + this.gameObject.transform.position, 
 					10f * myDelta);
 
-                    if (this.timeToChange > 4.0f) {
+                    if (timeToChange > 4.0f) {
                         statBoxes[i].transform.rotation = Quaternion.Lerp(statBoxes[i].transform.rotation, coreBoardFinalRot.rotation, 5f * myDelta);
                     }
                 }
             }
 
-            if (this.timeToChange > 4.5) {
+            if (timeToChange > 4.5) {
                 pressXButton.transform.position = Vector3.Lerp(
                     pressXButton.transform.position,
                     new Vector3(0, -13.5f * scaleModifier, 0) + this.gameObject.transform.position,
@@ -370,10 +370,10 @@ public class MatchEndSequenceController : MonoBehaviour
         highestScore = Mathf.Max(totalScore);
         // set up the initial bar sizes and positions
         if (highestScore > 15) {
-            float j = (15.0f / highestScore);
+            float barScale = (15.0f / highestScore);
 
             for (int k = 0; k < 4; k++) {
-                masterBar[k].localScale = new Vector3(1, j, 1);
+                masterBar[k].localScale = new Vector3(1, barScale, 1);
                 for (int n = 0; n < graphs[k].graphLines.Length; n++) {
                     if (n <= highestScore) {
                         graphs[k].graphLines[n].localPosition = new Vector3(0.0f, n, -0.2f);
@@ -489,10 +489,10 @@ public class MatchEndSequenceController : MonoBehaviour
         highestScore = Mathf.Max(totalScore);
         // set up the initial bar sizes and positions
         if (highestScore > 15) {
-            float j = (15.0f / highestScore);
+            float barScale = (15.0f / highestScore);
 
             for (int k = 0; k < 4; k++) {
-                masterBar[k].localScale = new Vector3(1, j, 1);
+                masterBar[k].localScale = new Vector3(1, barScale, 1);
                 for (int n = 0; n < graphs[k].graphLines.Length; n++) {
                     if (n <= highestScore) {
                         graphs[k].graphLines[n].localPosition = new Vector3(0.0f, n, -0.2f);

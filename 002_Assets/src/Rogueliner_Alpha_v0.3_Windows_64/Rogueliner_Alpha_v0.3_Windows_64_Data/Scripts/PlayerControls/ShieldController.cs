@@ -69,10 +69,10 @@ public class ShieldController : MonoBehaviour
 
         // Setup collision exceptions for native player
         Collider2D[] mainPlayerColls = player.GetComponents<Collider2D>();
-        foreach (Collider2D collions in mainPlayerColls)
+        foreach (Collider2D collider in mainPlayerColls)
         {
             // Allow the shield to push the player around
-            Physics2D.IgnoreCollision(shieldFront.GetComponent<PolygonCollider2D>(), collions);
+            Physics2D.IgnoreCollision(shieldFront.GetComponent<PolygonCollider2D>(), collider);
         }
 
         // Setup collision exceptions for other players
@@ -90,10 +90,10 @@ public class ShieldController : MonoBehaviour
                 {
                     // Ignore collisions between otherplayer and shield.
                     Collider2D[] otherPlayersColls = otherPlayers[i].GetComponents<Collider2D>();
-                    foreach (Collider2D collions in otherPlayersColls)
+                    foreach (Collider2D collider in otherPlayersColls)
                     {
                         // Allow the shield to push the player around
-                        Physics2D.IgnoreCollision(shieldFront.GetComponent<Collider2D>(), collions);
+                        Physics2D.IgnoreCollision(shieldFront.GetComponent<Collider2D>(), collider);
                     }
                 }
             }
