@@ -94,7 +94,7 @@ public class PowerupSpawnpointController : MonoBehaviour
                 spawnPowerupTrigger = true;
 
                 // Create a new powerup in the same spot as the spawn platform.
-                GameObject newPowerup = Instantiate(powerup, gameObject.transform.position, gameObject.transform.rotation) as GameObject;
+                GameObject newPowerup = Instantiate(powerup, gameObject.transform.position, gameObject.transform.rotation);
 
                 // Link the powerup to this spawn platform
                 newPowerup.GetComponent<PowerupAndPickupController>().parentPlatform = gameObject;

@@ -530,20 +530,20 @@ public class PlayerController : MonoBehaviour {
 
 			float moveCheckXVelocity = GetComponent<Rigidbody2D> ().velocity.x / maxSpeed;
 
-			float playerMoveDirection = 1.0f - (Mathf.Round ((Mathf.Abs (move - moveCheckXVelocity)) * 1000) / 1000) / 1.05f;
+			float moveSpeedFactor = 1.0f - (Mathf.Round ((Mathf.Abs (move - moveCheckXVelocity)) * 1000) / 1000) / 1.05f;
 			// find out percentage of speed missing, adjust overall velocity accordingly
 			// does not drop velocity below a third
 			
-			if (playerMoveDirection > 0.98f) {
-				playerMoveDirection = 1;
+			if (moveSpeedFactor > 0.98f) {
+				moveSpeedFactor = 1;
 			}
 			
 			if (grounded && stunDelay == 0 && !shieldOn) {
-				GetComponent<Rigidbody2D>().velocity = new Vector2(move * maxSpeed * playerMoveDirection, GetComponent<Rigidbody2D>().velocity.y); // run on ground
+				GetComponent<Rigidbody2D>().velocity = new Vector2(move * maxSpeed * moveSpeedFactor, GetComponent<Rigidbody2D>().velocity.y); // run on ground
 			}
 
 			if (grounded && stunDelay == 0 && shieldOn) { // encumbered by shield
-				GetComponent<Rigidbody2D>().velocity = new Vector2(move * maxSpeed * 0.9f * playerMoveDirection, GetComponent<Rigidbody2D>().velocity.y);
+				GetComponent<Rigidbody2D>().velocity = new Vector2(move * maxSpeed * 0.9f * moveSpeedFactor, GetComponent<Rigidbody2D>().velocity.y);
 			}
 
 			if (!grounded || (stunDelay > 0)) {
@@ -781,13 +781,13 @@ public class PlayerController : MonoBehaviour {
 
 			/// gun light animation section
 
-			int gunLightLimit = colorAdjustGunLightNum;
+			int gunLightFrameOffset = colorAdjustGunLightNum;
 
 			if (beamCannonReady || beamCannonTimer > 0) { // beam cannon is red only
-				gunLightLimit = 720;
+				gunLightFrameOffset = 720;
 			}
 
-			gunLight.GetComponent<SpriteRenderer>().sprite = gunLightFrames[roundedRotation+gunLightLimit];
+			gunLight.GetComponent<SpriteRenderer>().sprite = gunLightFrames[roundedRotation+gunLightFrameOffset];
 			
 			if (gameManager.overheatMod) { // show the gunlight always
 				if (fireDelay >= fireDelayLimit && !shieldOn && body.activeInHierarchy == true) {
@@ -1351,7 +1351,7 @@ public class PlayerController : MonoBehaviour {
 
 		if (gameManager.gameMode == 1 && noCoreDeath == false) { // porter core mode - drop core - don't if death was by falling off map
 			
-			GameObject coreDropped = (GameObject)Instantiate(playerCore, gameObject.transform.position, gameObject.transform.rotation);
+			GameObject coreDropped = Instantiate(playerCore, gameObject.transform.position, gameObject.transform.rotation);
 			
 			coreDropped.GetComponent<PowerupAndPickupController>().coreOwner = playerNum;
 			
