@@ -11,6 +11,10 @@ public static partial class Scenes
 		PlayerController[] players = Each(4, i => Player(i + 1, -9 + i * 6, -8));
 
 		GameObject floor = Wall("JoinFloor", null, 0, -10, 40, 2);
+		// Enclosed as the arenas are, so every shot on the join screen meets a wall
+		Wall("JoinCeiling", null, 0, 16, 44, 2);
+		Wall("JoinLeftWall", null, -21, 3, 2, 28);
+		Wall("JoinRightWall", null, 21, 3, 2, 28);
 		GameObject[] teleporters = Each(4, i => Teleporter(i + 1, floor, -9 + i * 6, 1.5f));
 
 		// The demo game manager: the players beam in and play on the join screen

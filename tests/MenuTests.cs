@@ -120,6 +120,17 @@ public class MenuTests
 		Assert.True(robot.body.activeSelf);
 		Assert.Equal(2, Game.Player(2).chosenCharacter);
 
+		// Beamed in, a robot fires up at the join screen's ceiling and runs to the wall at its end, still on the floor
+		Game.Pads[0].SetRightStick(0, 1);
+		Game.Wait(0.1f);
+		Game.Button(1, InputControlType.RightTrigger);
+		Assert.Equal(1, Game.Manager.numShotsFired[0]);
+		Game.Pads[0].SetRightStick(0, 0);
+		Game.Pads[0].SetLeftStick(-1, 0);
+		Game.Wait(4);
+		Game.Pads[0].SetLeftStick(0, 0);
+		Assert.InRange(robot.transform.position.y, -9f, -7f);
+
 		// A robot another player has picked can't be picked
 		Game.Button(2, InputControlType.Action2);
 		Assert.Equal(0, saved.playerCharacter[1]);
