@@ -248,6 +248,12 @@ public class MatchTests
 		Game.Wait(0.5f);
 		Assert.Contains("PLAYER 2 PAUSED", Game.Screen);
 		Game.Button(2, InputControlType.DPadDown);
+		Game.Button(2, InputControlType.Command);
+		Game.Wait(1.5f);
+		Game.Button(2, InputControlType.Command);
+		Game.Wait(0.5f);
+		Assert.Equal("PauseTextBase", GameObject.Find("MenuItem3").GetComponent<MenuItem>().text.fontMaterial.name);
+		Game.Button(2, InputControlType.DPadDown);
 		Game.Button(2, InputControlType.Action1);
 		Game.Wait(2);
 		Assert.Equal(0, Application.loadedLevel);

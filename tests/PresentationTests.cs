@@ -187,5 +187,13 @@ public class PresentationTests
 		Game.Key(KeyCode.S);
 		Assert.Equal("PauseTextBase", resume.text.fontMaterial.name);
 		Assert.Equal("PauseTextGlow", exit.text.fontMaterial.name);
+
+		// Escape resumes from any item, and the next pause glows on resume alone
+		Game.Key(KeyCode.Escape);
+		Game.Wait(1.5f);
+		Game.Key(KeyCode.Escape);
+		Game.Wait(0.5f);
+		Assert.Equal("PauseTextGlow", resume.text.fontMaterial.name);
+		Assert.Equal("PauseTextBase", exit.text.fontMaterial.name);
 	}
 }

@@ -102,7 +102,9 @@ public class TrialsTests
 		Game.Wait(0.1f);
 		Assert.Equal(0, gMan.playerHealth[0]);
 		Assert.Equal("MatchOver", gMan.guiMode);
-		Game.Wait(1.5f);
+		Game.Wait(0.3f);
+		Assert.InRange(gMan.screenOverlay.GetComponent<Renderer>().material.color.a, 0.85f, 1);
+		Game.Wait(1.2f);
 		Assert.Contains("GAME OVER", Game.Screen);
 		Game.Wait(3);
 		Assert.Contains("TRY AGAIN?", Game.Screen);

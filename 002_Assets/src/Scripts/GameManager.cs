@@ -788,7 +788,7 @@ public class GameManager : MonoBehaviour
 		UnityEngine.Time.timeScale = endSpeed;
 	}
 
-	void OnGUI()
+	void LateUpdate()
 	{
 		if (guiMode == "GameStarting") {
 			for (int i = 0; i < Player.Length; i++) {
@@ -885,7 +885,7 @@ public class GameManager : MonoBehaviour
 		AudioListener.pause = true;
 		timeout = Time.unscaledTime + 1.0f;
 		while (Time.unscaledTime < timeout) {
-			float rate = 1f - (timeout - Time.unscaledTime) / (1.9f);
+			float rate = 1f - (timeout - Time.unscaledTime) / (1.0f);
 			screenOverlay.GetComponent<Renderer> ().material.color = Color.Lerp (Color.white, new Color (0f, 0f, 0f, 0f), rate);
 			yield return null;
 		}

@@ -29,7 +29,7 @@ public class CloudMovement : MonoBehaviour
 
     void Update()
     {
-        gameObject.transform.position += new Vector3(moveSpeed, 0, 0);
+        gameObject.transform.position += new Vector3(moveSpeed * 60f * Time.deltaTime, 0, 0); // moveSpeed is per frame at 60 fps
 
         if(gameObject.transform.position.x > 45f)
         {

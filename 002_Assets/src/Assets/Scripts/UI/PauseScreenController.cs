@@ -79,6 +79,7 @@ public class PauseScreenController : MonoBehaviour
 
         if (InputManager.Devices[pausingPlayer].CommandWasPressed && !gameOver)
         {
+            menuItems[currentSelection].Selected(false);
             currentSelection = 0;
             MakeSelection();
         }
@@ -96,6 +97,7 @@ public class PauseScreenController : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape) && !gameOver)
         {
+            menuItems[currentSelection].Selected(false);
             currentSelection = 0;
             MakeSelection();
         }

@@ -304,7 +304,7 @@ public class MatchEndSequenceController : MonoBehaviour
         timeToChange += myDelta;
 
         // Sliding Winner Frame
-        if (timeToChange < 3.0f || (timeToChange < 2.5f && gameOver)) {
+        if ((timeToChange < 3.0f && !gameOver) || (timeToChange < 2.5f && gameOver)) {
             if (!gameOver && !tieGame) {
                 if (plFrames[winningPlayer].transform.position.x >= winFrameMidXPos) {
                     plFrames[winningPlayer].transform.position = Vector3.Lerp(plFrames[winningPlayer].transform.position, winFramePosEnd + this.gameObject.transform.position, 10f * myDelta);

@@ -13,6 +13,6 @@ public class RotateBackground : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        transform.Rotate(backSpin);
+        transform.Rotate(backSpin * 60f * Time.deltaTime); // backSpin is per frame at 60 fps
 	}
 }
