@@ -36,9 +36,9 @@ public static class Program
 	}
 
 	// A key by its KeyCode name (Return, Mouse0, UpArrow) or its Unity input name (return, up, left shift).
-	static KeyCode Key(string name)
+	public static KeyCode Key(string name)
 	{
-		return Enum.TryParse(name, true, out KeyCode key) ? key : Input.KeyFromName(name);
+		return char.IsLetter(name[0]) && Enum.TryParse(name, true, out KeyCode key) ? key : Input.KeyFromName(name);
 	}
 
 	static float Number(string s)

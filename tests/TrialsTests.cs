@@ -91,7 +91,7 @@ public class TrialsTests
 		Game.Wait(0.1f);
 		Assert.Equal(4, gMan.healthTabs[0].numTabs.Count(tab => tab.activeSelf));
 		Game.Wait(2.5f);
-		Game.Key(KeyCode.W);
+		Game.Key(Program.Key("1"));
 		Game.Wait(5);
 		Assert.True(robot.enabled);
 
